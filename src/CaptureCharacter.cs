@@ -209,3 +209,11 @@ public class CaptureCharacter : MonoBehaviour, IDragAndDropEvents
         characterEvents = GetComponent<ICaptureCharacterEvents>();
     }
 }
+
+public interface ICaptureCharacterEvents
+{
+    void OnCharacterCaptured(Interactable interactable);
+    void OnCharacterReleased(Interactable interactable);
+    bool OnOtherInteractableCaptured(Interactable interactable);
+    void OnTouchDetectorTap(Interactable interactable);
+}

@@ -234,3 +234,10 @@ public class Character : MonoBehaviour
     }
 
 }
+
+public enum CharacterName { NEIL, MIA, GUS, COCO, MATT };
+
+/// <summary>
+/// NONE is no body part: a wearable worn with it gets no parent slot.
+/// </summary>
+public enum CharacterBodyPart { NONE, LEFTARM, RIGHTARM, HEAD, BODY };

@@ -157,3 +157,8 @@ public class Door : MonoBehaviour,IPointerClickHandler
         doorEvents = GetComponent<IDoorEvents>();
 	}
 }
+
+public interface IDoorEvents
+{
+    void OnDoorChanged(bool isDoorOpen);
+}

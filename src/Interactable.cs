@@ -170,3 +170,8 @@ public class Interactable : MonoBehaviour
         useGravityOnStart = Rigidbody.useGravity;
     }
 }
+
+/// <summary>
+/// NONE is the default for interactables that no receiver asks about (the children among them).
+/// </summary>
+public enum InteractableType { NONE, BALLOON, BATH_TOY, BEDPILLOW, BOWL, BOWL_REFILLER, BUCKET, COOKING_INGREDIENT, FRUIT, GLASS, GLASSFILLER, HAT_SLEEP, PLUSH, WATERING_CAN };

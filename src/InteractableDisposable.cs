@@ -42,3 +42,8 @@ public class InteractableDisposable : MonoBehaviour
         disposeEvents = GetComponent<IDisposeEvents>();
     }
 }
+
+public interface IDisposeEvents
+{
+    void OnDispose();
+}

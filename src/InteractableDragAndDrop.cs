@@ -501,3 +501,16 @@ public class InteractableDragAndDrop : MonoBehaviour, IBeginDragHandler, IDragHa
 	    Singleton<GameManager>.instance.gameStateChanged += OnGameStateChanged;
     }
 }
+
+public interface IDragAndDropEvents
+{
+    void OnDraggingOver(Interactable interactable);
+    void OnDragExit(Interactable interactable);
+    bool OnDragEndedOverThis(Interactable interactable);
+}
+
+public interface IWhileDragAndDropEvents
+{
+    void OnDrag();
+    void OnDrop();
+}

@@ -117,3 +117,8 @@ public class InteractableServing : MonoBehaviour, IWhileDragAndDropEvents
         interactable = this.GetComponent<Interactable>();
     }
 }
+
+public interface IServingEvents
+{
+    void OnServedContent();
+}

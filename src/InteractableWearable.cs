@@ -183,3 +183,9 @@ public class InteractableWearable : MonoBehaviour {
     }
 
 }
+
+public interface IWearableEvents
+{
+    void OnWearing();
+    void OnReleaseFromWearing();
+}

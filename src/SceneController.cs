@@ -301,3 +301,8 @@ public class SceneController : Singleton<SceneController>
     }
 
 }
+
+/// <summary>
+/// In the order of the theatre's instrument channels (TheatreInstruments 0 to 4).
+/// </summary>
+public enum MusicInstruments { DRUM, GUITAR, KEYBOARD, TAMBOURINE, TRUMPET };
