@@ -139,7 +139,12 @@ public class Session
             {
                 break;
             }
-            Host.Run(Number(words[1]));
+            float seconds;
+            if (!Seconds(words[1], out seconds))
+            {
+                break;
+            }
+            Host.Run(seconds);
             return;
         case "tap":
             if (words.Length != 2)
@@ -154,7 +159,8 @@ public class Session
             }
             return;
         case "drag":
-            if (words.Length != 3 && words.Length != 4)
+            float over = 0.5f;
+            if ((words.Length != 3 && words.Length != 4) || (words.Length == 4 && !Seconds(words[3], out over)))
             {
                 break;
             }
@@ -169,7 +175,7 @@ public class Session
                 Host.Print("[touch] nothing at " + words[2]);
                 return;
             }
-            Input.Drag(dragged, target, words.Length == 4 ? Number(words[3]) : 0.5f);
+            Input.Drag(dragged, target, over);
             Settle();
             return;
         case "key":
@@ -209,14 +215,9 @@ public class Session
         Host.Print("bad arguments: " + string.Join(" ", words));
     }
 
-    static float Number(string text)
+    static bool Seconds(string text, out float value)
     {
-        float value;
-        if (!float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value) || value < 0f || float.IsInfinity(value))
-        {
-            throw new FormatException("not a number of seconds: " + text);
-        }
-        return value;
+        return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value) && value >= 0f && value < 1e6f;
     }
 
     // The object a finger can reach at that path, or null after printing why not.

@@ -109,12 +109,12 @@ public static class UIScene
             "rateThisApp", rate,
             "infoTextWindow", info,
             "loadingWindow", loading,
-            "moreAppsPopupPortrait", BuildMoreAppsPopup("MoreAppsPopupPortrait", ui, true),
             "moreAppsPopupLandscape", BuildMoreAppsPopup("MoreAppsPopupLandscape", ui, false),
-            "parentalControlPortrait", BuildParentalControl("ParentalControlPortrait", ui, true),
+            "moreAppsPopupPortrait", BuildMoreAppsPopup("MoreAppsPopupPortrait", ui, true),
             "parentalControlLandscape", BuildParentalControl("ParentalControlLandscape", ui, false),
-            "fullScreenPopupPortrait", BuildFullScreenPopup("FullScreenPopupPortrait", ui, true),
-            "fullScreenPopupLandscape", BuildFullScreenPopup("FullScreenPopupLandscape", ui, false));
+            "parentalControlPortrait", BuildParentalControl("ParentalControlPortrait", ui, true),
+            "fullScreenPopupLandscape", BuildFullScreenPopup("FullScreenPopupLandscape", ui, false),
+            "fullScreenPopupPortrait", BuildFullScreenPopup("FullScreenPopupPortrait", ui, true));
 
         // The curtain is last, over everything, until it lifts.
         Image curtainImage = Image("CalviLioCurtain", ui, 0f, 0f, Screen.width, Screen.height, true);

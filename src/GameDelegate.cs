@@ -19,7 +19,7 @@ public class GameDelegate : Singleton<GameDelegate> {
     public BlurOptimized mainCamera;
 
     /// <summary>
-    /// Set but never read here.
+    /// The first play runs the introduction; later plays go straight into the game.
     /// </summary>
     bool isFirstTime = true;
 
@@ -28,6 +28,8 @@ public class GameDelegate : Singleton<GameDelegate> {
     //
     public void PlayGame() {
         GameManager.instance.soundKit.PlayClip(SceneSound.instance.GenericButton, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+        GameManager.instance.SetGameState(isFirstTime ? GameState.Intro : GameState.Playing);
+        isFirstTime = false;
     }
 
     //
@@ -72,6 +74,7 @@ public class GameDelegate : Singleton<GameDelegate> {
                 // Touch stays off outside Playing so the intro and title cannot be disturbed.
                 touchRaycaster.enabled = false;
                 GameTitle.gameObject.SetActive( false );
+                EnvironmentController.PauseCars();
                 introduction.ShowIntroduction();
                 break;
             case GameState.GameTitle:

@@ -180,6 +180,8 @@ public class Introduction : MonoBehaviour {
     void EndIntroduction() {
         GameUIManager.instance.HideGameIntroBars();
         CharacterSelectionDock.slider.ShowDockAfterIntroduction();
+        GameManager.instance.SetGameState(GameState.Playing);
+        GameDelegate.instance.OnGameStartedAfterIntroduction();
     }
 
     //
