@@ -236,6 +236,11 @@ public class CharacterSelectionDock : MonoBehaviour
 
     public void OnRoomChanged()
     {
+		foreach (var button in characterSelectionButtons)
+		{
+			button.SetButtonEnabled(false);
+		}
+		SetActiveButtons();
     }
 	private void PullCharacterFromDock(PointerEventData eventData, CharacterName characterName)
 	{

@@ -15,6 +15,10 @@ public class FullScreenPopup : PopupUIManagerWindowBase {
     private bool isAdLoaded;
 
     public void Show() {
+        isAdLoaded = false;
+        LoadPopupImages();
+        if (isAdLoaded)
+            Show(playSound: true);
     }
 
     public void OnTapCloseButton() {

@@ -20,7 +20,6 @@ public class GameUIManager : Singleton<GameUIManager>
 	[Space (20)]
 	[Header ("--- Game Title ---")]
 	public CanvasGroup gameTitleGroup;
-	public float gameTitleFadeDuration = 0.3f;
 
 	[Space (20)]
 	[Header ("--- Full Version ---")]
@@ -43,12 +42,8 @@ public class GameUIManager : Singleton<GameUIManager>
 	public void HideGameTitle ()
 	{
 		if (gameTitleGroup == null) { return; }
-		gameTitleGroup.DOKill ();
-		// The alpha is put back once the group is off, so showing the title again shows it whole.
-		gameTitleGroup.DOFade (0f, gameTitleFadeDuration).SetEase (Ease.OutQuad).OnComplete (() => {
-			gameTitleGroup.gameObject.SetActive (false);
-			gameTitleGroup.alpha = 1f;
-		});
+		// Off at once, so a quick return to the title (GameTitleController.Show) is not undone later.
+		gameTitleGroup.gameObject.SetActive (false);
 	}
 
 	public void HideBuyFullVersion ()

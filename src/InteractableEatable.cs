@@ -173,6 +173,7 @@ public class InteractableEatable : InteractableWithCharacter
             for (int i = 0; i < FoodViews.Length; i++)
                 FoodViews[i].SetActive(true);
 
+            interactable.DragAndDrop.CancelDrag();												// ends the drag first: once busy, the object ignores its own drag end
             interactable.InteractableDisposable.Dispose();										   
 		}
 	}

@@ -53,9 +53,8 @@ public class MoreAppsButton : MonoBehaviour
 			gameObject.SetActive(false);
 			break;
 		case GameState.GameTitle:
-			gameObject.SetActive(false);
-			// The coroutine is started right after the object is deactivated; its loop only
-			// continues while the object is active in the hierarchy.
+			// Active, so the coroutine can run; the group stays parked off-screen until it slides in.
+			gameObject.SetActive(true);
 			StartCoroutine(StartAnimatingIcon());
 			break;
 		case GameState.Playing:

@@ -11,6 +11,8 @@ public class MoreAppsPopup : PopupUIManagerWindowBase
 
 	public void Show()
 	{
+		LoadAds();
+		if(isAdLoaded) Show(playSound:true);
 	}
 
 	public void OnTapCloseButton()
@@ -20,6 +22,27 @@ public class MoreAppsPopup : PopupUIManagerWindowBase
 
 	private void LoadAds()
 	{
+		AdBundleLoader loader = GameManager.instance.adBundleLoader;
+		if(!loader.isAdBundleLoaded) return;
+
+		SupportedLanguage language = GameManager.instance.languageKit.GetLanguage();
+		for(int i = 0 ; i < adsGroup.childCount ; i++)
+		{
+			MoreAppsAd ad = adsGroup.GetChild(i).GetComponent<MoreAppsAd>();
+			MoreAppsUnit unit = i < loader.moreAppsUnits.Count ? loader.moreAppsUnits[i] : null;
+			ad.gameObject.SetActive(unit != null);
+			if(unit == null) continue;
+
+			ad.Id = unit.appId;
+			ad.icon.sprite = unit.icon;
+			ad.title.text = language == SupportedLanguage.Spanish ? unit.titleES : language == SupportedLanguage.Portuguese ? unit.titleBR : unit.titleEN;
+			ad.subtitle.text = language == SupportedLanguage.Spanish ? unit.subtitleES : language == SupportedLanguage.Portuguese ? unit.subtitleBR : unit.subtitleEN;
+			if(Application.platform == RuntimePlatform.Android) ad.AppLink = "market://details?id=" + unit.androidAppId;
+			else ad.AppLink = "itms-apps://itunes.apple.com/WebObjects/MZStore.woa/wa/viewSoftware?pt=PROVIDER_TOKEN&ct=MoreAppsPopup-" + GameManager.instance.appDefinition.appNameID + "&id=" + unit.iosAppId + "&mt=8";
+		}
+
+		CalculateScrollBounds();
+		isAdLoaded = true;
 	}
 
 	/// <summary>

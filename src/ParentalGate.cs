@@ -41,6 +41,13 @@ public class ParentalGate : PopupUIManagerWindowBase
 
 	public void Show(string parentalGateReason, System.Action onParentalGateSuccess)
 	{
+		this.parentalGateReason = parentalGateReason;
+		this.onParentalGateSuccess = onParentalGateSuccess;
+		pinkButtonProgress.fillAmount = yellowButtonProgress.fillAmount = greenButtonProgress.fillAmount = 0;
+		SetChallenge();
+		SetText();
+		Show(playSound:false);
+		StartCoroutine(PlayOpenWindowClip(0.1f));
 	}
 
 	IEnumerator PlayOpenWindowClip (float waitTime)

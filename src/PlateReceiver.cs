@@ -14,7 +14,7 @@ public class PlateReceiver : MonoBehaviour, IDragAndDropEvents
 
     public void OnDraggingOver(Interactable interactable)
     {
-        if (interactable.InteractableType == InteractableType.FRUIT && !hasFood && !Interactable.InteractableWearable.IsWearableOnHand)
+        if (interactable.InteractableType == InteractableType.FRUIT && !hasFood && !Interactable.InteractableWearable.IsWeared)
         {
             // Colliders are turned off while the fruit hovers, so it can overlap the plate without
             // being pushed off.
@@ -51,7 +51,7 @@ public class PlateReceiver : MonoBehaviour, IDragAndDropEvents
 
     public bool OnDragEndedOverThis(Interactable interactable)
     {
-        if (interactable.InteractableType == InteractableType.FRUIT && !hasFood && !Interactable.InteractableWearable.IsWearableOnHand)
+        if (interactable.InteractableType == InteractableType.FRUIT && !hasFood && !Interactable.InteractableWearable.IsWeared)
         {
             // The plate cannot be touched while it holds food.
             Interactable.TouchCollider.enabled = false;

@@ -19,6 +19,6 @@ public class PlateTouch : MonoBehaviour, IWhileDragAndDropEvents
 
 	// Use this for initialization
 	void Start () {
-        FruitReceiver.SetActive(false);
+        FruitReceiver.SetActive(true);
 	}
 }

@@ -54,7 +54,16 @@ public class RateThisApp : PopupUIManagerWindowBase
 	// ------------------------------------------------------------------------
 	// Public methods --
 	public void Show ()
-	{}
+	{
+		titleLabel.text = rateGameTitleText.localizedText;
+		subtitleLabel.text = rateGameSubtitleText.localizedText;
+		for (int i = 0; i < starsImages.Length; i++) { starsImages[i].color = greyStarColor; starsButtons[i].interactable = true; }
+		button.onClick.RemoveAllListeners ();
+		buttonGroup.alpha = 0;
+		buttonGroup.interactable = false;
+		buttonGroup.blocksRaycasts = false;
+		Show (true);
+	}
 
 	// ------------------------------------------------------------------------
 	// Inspector (buttons callbacks) --

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,12 +10,23 @@ static class Play
 {
     public static Session Demo(params string[] options)
     {
+        NewStore();
         return Session.Start(new[] { "--scene", "demo" }.Concat(options).ToArray());
     }
 
     public static Session Game(params string[] options)
     {
+        NewStore();
         return Session.Start(options);
+    }
+
+    // StoreKit keeps its store controller in static fields and connects only while they are null.
+    static void NewStore()
+    {
+        foreach (string field in new[] { "storeController", "storeExtensionProvider" })
+        {
+            typeof(ZenraNia.StoreKit).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
     }
 
     public static Session Run(this Session session, params string[] commands)

@@ -1,0 +1,194 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class DockTests
+{
+    static readonly string[] Kids = { "Neil", "Mia", "Gus", "Coco", "Matt" };
+
+    static Session Playing(params string[] options)
+    {
+        return Play.Game(options).Run("wait 2", "tap PlayButton", "wait 14");
+    }
+
+    static bool InRoom(string kid)
+    {
+        return SceneController.instance.GetActualRoom().RoomCharacters.Exists(c => c.name == kid);
+    }
+
+    static string[] Away()
+    {
+        return Kids.Where(k => !InRoom(k)).ToArray();
+    }
+
+    static string[] Offered(Session s)
+    {
+        return Kids.Where(k => s.Shown(k + "Button")).ToArray();
+    }
+
+    static float ViewY(Session s, string kid)
+    {
+        return s.Find(kid + "Button/View").transform.localPosition.y;
+    }
+
+    static float DockY(Session s)
+    {
+        return s.Find("CharacterSelectionDock/BottomAnchor/Dock").transform.localPosition.y;
+    }
+
+    static float[] Slots(Session s)
+    {
+        return Offered(s).Select(k => Mathf.Round(s.Find(k + "Button").transform.localPosition.x * 100f) / 100f).ToArray();
+    }
+
+    static float[] Centred(int n)
+    {
+        return Enumerable.Range(0, n).Select(i => Mathf.Round((i - (n - 1) / 2f) * 70f) / 100f).ToArray();
+    }
+
+    static Vector2 ScreenOf(GameObject go)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);
+        return new Vector2(p.x, p.y);
+    }
+
+    // A named empty object at that screen point, for the finger to aim at.
+    static int marks;
+
+    static string Mark(Vector2 screen)
+    {
+        GameObject mark = new GameObject("Mark" + ++marks);
+        mark.transform.position = Camera.main.ScreenToWorldPoint(new Vector3(screen.x, screen.y, 4f));
+        return mark.name;
+    }
+
+    // Drags a child's button to a point dx units sideways (measured where the dock measures them: at the depth of the
+    // press point) and dy pixels up from where the finger presses it.
+    static void DragButton(Session s, string kid, float dx, float dy)
+    {
+        GameObject detector = s.Find(kid + "Button/TouchDetector");
+        Vector2 press = ScreenOf(detector);
+        float depth = detector.transform.position.z - Camera.main.transform.position.z;
+        float unit = Camera.main.ScreenToWorldPoint(new Vector3(press.x + 100f, press.y, depth)).x
+            - Camera.main.ScreenToWorldPoint(new Vector3(press.x, press.y, depth)).x;
+        s.Run("drag " + kid + "Button/TouchDetector " + Mark(press + new Vector2(dx * 100f / unit, dy)));
+    }
+
+    [Fact]
+    public void TheHandleOpensAndClosesTheDockByTapOrDragAndARoomChangeClosesIt()
+    {
+        Session s = Playing();
+        CharacterSelectionDockSlider slider = s.Get<CharacterSelectionDockSlider>("DockButton");
+        string[] away = Away();
+        s.Run("tap DockButton", "wait 0.1");
+        Assert.True(slider.dockOpened);
+        Assert.True(ViewY(s, away[1]) > ViewY(s, away[0]) && ViewY(s, away[1]) > ViewY(s, away[2]));
+        s.Run("wait 1");
+        Assert.Equal(0.83f, DockY(s), 2);
+        Assert.All(away, k => Assert.Equal(0f, ViewY(s, k), 2));
+        Assert.True(s.Printed("[sound] OpenWindow"));
+
+        s.Run("tap DockButton", "wait 1");
+        Assert.False(slider.dockOpened);
+        Assert.Equal(0f, DockY(s), 2);
+        Assert.All(away, k => Assert.Equal(-1.3f, ViewY(s, k), 2));
+        Assert.True(s.Printed("[sound] ParentalGateWrongButton"));
+
+        s.Run("drag DockButton ArrowRight", "wait 1");
+        Assert.True(slider.dockOpened);
+        Assert.Equal(0.83f, DockY(s), 2);
+        s.Run("drag DockButton BottomRightAnchor", "wait 1");
+        Assert.False(slider.dockOpened);
+        Assert.Equal(0f, DockY(s), 2);
+
+        s.Run("tap DockButton", "wait 1", "tap ArrowRight", "wait 1.5");
+        Assert.False(slider.dockOpened);
+        Assert.Equal(0f, DockY(s), 2);
+    }
+
+    [Fact]
+    public void PullingAButtonUpPutsItsChildInTheRoomStillDraggedByTheSameFinger()
+    {
+        Session s = Playing().Run("tap DockButton", "wait 1");
+        string kid = Away()[0];
+        Vector2 to = ScreenOf(s.Find(kid + "Button/TouchDetector")) + new Vector2(300f, 250f);
+        s.Run("drag " + kid + "Button/TouchDetector " + Mark(to));
+        GameObject child = s.Find(kid);
+        Assert.True(child.activeSelf && InRoom(kid));
+        Assert.Same(s.Find("Rooms/Frontyard").transform, child.transform.parent);
+        Assert.InRange(ScreenOf(s.Find(kid + "/TouchCollider")).x - to.x, -30f, 30f);
+        Assert.True(s.Printed("[sound] OnDrop"));
+        Assert.True(s.Get<ParticleSystem>("SmokeParticles").isPlaying);
+        s.Run("wait 0.3");
+        Assert.False(s.Shown(kid + "Button"));
+        Assert.Equal(Centred(2), Slots(s));
+    }
+
+    [Fact]
+    public void DroppingAChildOnTheOpenDockParksItAndOnTheClosedDockDoesNothing()
+    {
+        Session s = Playing();
+        string kid = SceneController.instance.GetActualRoom().RoomCharacters[0].name;
+        s.Run("drag " + kid + "/TouchCollider CharacterDetector", "wait 0.5");
+        Assert.True(s.Find(kid).activeSelf && InRoom(kid));
+
+        s.Run("tap DockButton", "wait 1", "drag " + kid + "/TouchCollider CharacterDetector", "wait 0.5");
+        Assert.False(s.Find(kid).activeSelf || InRoom(kid));
+        Assert.True(s.Shown(kid + "Button"));
+        Assert.Equal(0f, ViewY(s, kid), 2);
+        Assert.True(s.Printed("[sound] CloseWindow"));
+        Assert.Equal(Centred(4), Slots(s).OrderBy(x => x));
+        Assert.Equal(Centred(4).Last(), Slots(s)[System.Array.IndexOf(Offered(s), kid)]);
+    }
+
+    [Fact]
+    public void AfterTheIntroductionAndEveryRoomChangeTheDockOffersTheChildrenNotInTheRoom()
+    {
+        Session s = Playing().Run("tap DockButton", "wait 1");
+        Assert.Equal(Away(), Kids.Where(k => s.Shown(k + "Button") && ViewY(s, k) > -0.5f));
+        for (int room = 1; room <= 3; room++)
+        {
+            s.Run("tap ArrowRight", "wait 1.5");
+            Assert.Equal(Away(), Offered(s));
+        }
+        Assert.Equal(Centred(5), Slots(s));
+        s.Run("tap ArrowLeft", "wait 1.5");
+        Assert.Equal(Centred(4), Slots(s));
+    }
+
+    [Fact]
+    public void APullNeedsMoreThan100PixelsUpAndASidewaysSlipOver1Point1UnitsPutsTheButtonBack()
+    {
+        Session s = Playing().Run("tap DockButton", "wait 1");
+        string kid = Away()[0];
+        DragButton(s, kid, 0f, 90f);
+        s.Run("wait 0.5");
+        Assert.False(s.Find(kid).activeSelf);
+        Assert.Equal(0f, ViewY(s, kid), 2);
+
+        DragButton(s, kid, 2f, 130f);
+        s.Run("wait 0.5");
+        Assert.False(s.Find(kid).activeSelf);
+        Assert.True(s.Shown(kid + "Button"));
+        Assert.Equal(0f, ViewY(s, kid), 2);
+
+        DragButton(s, kid, 0.9f, 130f);
+        Assert.True(s.Find(kid).activeSelf && InRoom(kid));
+        Assert.False(s.Shown(kid + "Button"));
+    }
+
+    [Fact]
+    public void AScrolledRowIsPulledBackOnlyWhenItIsWiderThanTheScreen()
+    {
+        Session s = Playing("--portrait").Run("tap ArrowRight", "wait 1.5", "tap ArrowRight", "wait 1.5", "tap ArrowRight", "wait 1.5",
+            "tap DockButton", "wait 1");
+        Transform row = s.Find("CharactersGroup").transform;
+        float halfWidth = s.Find("BottomRightAnchor").transform.localPosition.x;
+        row.localPosition = new Vector3(-1f, 0f, 0f);
+        DragButton(s, "Neil", 0f, 200f);
+        s.Run("wait 0.5");
+        Assert.Equal(-1f, row.localPosition.x, 2);
+        s.Run("drag Neil/TouchCollider CharacterDetector", "wait 0.5");
+        Assert.Equal(-(6 * 0.35f - halfWidth), row.localPosition.x, 2);
+    }
+}
