@@ -30,9 +30,10 @@ public static class Dock
             Wire(Add<CharacterSelectionButton>(button, "showingCharacter", (CharacterName)i, "posY", 0f));
         }
 
-        GameObject detector = Make("CharacterDetector", panel);
+        // Over the open dock's lower part of the screen, a little nearer the camera than the buttons so that no child's box reaches it.
+        GameObject detector = Make("CharacterDetector", panel, 0f, 0f, -1f);
         detector.layer = 13;
-        Add<BoxCollider>(detector, "isTrigger", true, "size", new Vector3(2f * halfWidth, 1f, 0.2f));
+        Add<BoxCollider>(detector, "isTrigger", true, "center", new Vector3(0f, 0.3f, 0f), "size", new Vector3(2f * halfWidth, 1.6f, 0.1f));
         Add<CharacterSelectionDetector>(detector, "dock", dock);
 
         GameObject handle = Make("DockButton", panel, halfWidth - 0.5f, -0.07f);

@@ -13,12 +13,12 @@ public static class DragScene
 
     static void Kitchen(GameObject room)
     {
-        // The shelf is made before its door: its Start stores the cups before the door's Start switches it off.
+        // The shelf (upper half) is made before its door: its Start stores the cups before the door's Start switches it off.
         GameObject cupboard = Make("Cupboard", room, -3.5f, 0f, 1.4f);
-        Solid("CupboardBody", cupboard, new Vector3(0f, 1.15f, 0.1f), new Vector3(1f, 0.1f, 0.6f));
-        ReceiverStorable shelf = Receiver<ReceiverStorable>("Shelf", cupboard, new Vector3(0f, 0.55f, -0.2f), new Vector3(1f, 1.1f, 1f), false,
-            "DestinationsSmall", Places("SmallPlace", cupboard, 3, 0.05f), "DestinationsMedium", Places("MediumPlace", cupboard, 2, 0.6f),
-            "DestinationsBig", new Transform[0], "IsCovered", true);
+        Solid("CupboardTop", cupboard, new Vector3(0f, 1.55f, 0f), new Vector3(1f, 0.1f, 0.6f));
+        ReceiverStorable shelf = Receiver<ReceiverStorable>("Shelf", cupboard, new Vector3(0f, 1.2f, -0.2f), new Vector3(1f, 0.8f, 1f), false,
+            "DestinationsSmall", Places("SmallPlace", cupboard, 3, 0.85f), "DestinationsMedium", Places("MediumPlace", cupboard, 2, 0.85f),
+            "DestinationsBig", new Transform[0], "IsCovered", true, "ReleasePositionInZ", -1.5f);
         InteractableStorable[] cups = new InteractableStorable[2];
         for (int i = 0; i < cups.Length; i++)
         {
@@ -26,43 +26,45 @@ public static class DragScene
             cups[i] = Storable(Item("Cup" + (i + 1), cupboard, at.x, at.y, at.z, InteractableType.NONE, 0.2f, 0.25f), StorableSize.SMALL);
         }
         GameObject hinge = Make("DoorPivot", cupboard, -0.5f, 0f, -0.35f);
-        Add<SpriteRenderer>(Make("DoorView", hinge, 0.5f, 0.55f), "sprite", Sprite("CupboardDoor"));
-        Door door = Doorway(cupboard, hinge, new Vector3(0f, 0.55f, -0.4f), new Vector3(-0.9f, 0.55f, -0.8f), new Vector3(0.3f, 1f, 1f), new Vector2(1f, 1.1f), shelf.gameObject);
+        Add<SpriteRenderer>(Make("DoorView", hinge, 0.5f, 0.8f), "sprite", Sprite("CupboardDoor"));
+        Storable(Item("Pot", room, -3.6f, 0f, -2.2f, InteractableType.NONE, 0.4f, 0.3f), StorableSize.MEDIUM);
+        Door door = Doorway(cupboard, hinge, new Vector3(0f, 0.8f, -0.4f), new Vector3(-0.9f, 0.8f, -0.8f), new Vector3(0.3f, 1f, 1f), new Vector2(1f, 1.6f), shelf.gameObject);
         Set(shelf, "InteractablesStoredOnStart", cups, "OwnerDoor", door);
 
-        GameObject table = Make("Table", room, -2f, 0f, 1.2f);
+        // A full stack of two plates on the lower shelf, its third plate on the cupboard. The members are children of the
+        // group at start, collected in place so that the last child is the top of the stack.
+        GameObject stack = Make("PlateStack", cupboard, 0f, 0.05f, 0f);
+        GameObject group = Make("ClusterGroup", stack);
+        ReceiverCluster cluster = Receiver<ReceiverCluster>("ReceiverCluster", stack, new Vector3(0f, 0.35f, -0.2f), new Vector3(1f, 0.7f, 1f), false,
+            "ClusterGroup", group.transform, "MaxClusterMembers", 2, "FirstMemberLocalPosition", new Vector3(-0.2f, 0f, 0f),
+            "SeparationBetweenMembersInX", 0.3f, "MembersLocalRotation", new Vector3(0f, 0f, 10f), "OwnerDoor", door, "IsCovered", true);
+        for (int i = 0; i < 3; i++)
+        {
+            Interactable plate = i < 2 ? Item("Plate" + (i + 1), group, -0.2f + 0.3f * i, 0f, 0f, InteractableType.NONE, 0.25f, 0.1f)
+                : Item("Plate3", cupboard, 0.3f, 1.6f, 0f, InteractableType.NONE, 0.25f, 0.1f);
+            Add<InteractableCluster>(plate.gameObject, "ParentCluster", cluster, "SetAsFirstSiblingWhenCollected", false);
+            plate.gameObject.AddComponent<InteractableDisposable>();
+        }
+        Add<DragAndDropFromCluster>(Add<BoxCollider2D>(Make("DragAndDropFromCluster", stack, 0f, 0.1f), "size", new Vector2(1f, 0.3f)).gameObject, "Cluster", cluster);
+
+        GameObject table = Make("Table", room, -1.3f, 0f, -2f);
         Receiver<RejectInteractable>("TableTop", table, new Vector3(0f, 0.4f, 0f), new Vector3(1.5f, 0.8f, 0.8f), true,
             "AllowedTypes", new[] { InteractableType.BOWL, InteractableType.GLASS, InteractableType.FRUIT },
-            "RejectionMultiplier", new Vector3(1f, 0.5f, 1f), "RejectionForce", 300f);
-        Storable(Food(Item("Soup", room, -2.45f, 0.8f, 1.2f, InteractableType.BOWL, 0.4f, 0.25f), true, false).GetComponent<Interactable>(), StorableSize.MEDIUM);
-        Food(Item("Milk", room, -2f, 0.8f, 1.2f, InteractableType.GLASS, 0.2f, 0.35f, true), true, true);
-        Food(Item("Banana", room, -1.55f, 0.8f, 1.2f, InteractableType.FRUIT, 0.3f, 0.15f), true, false).gameObject.AddComponent<InteractableDisposable>();
-        Food(Item("Broccoli", room, -1.05f, 0f, 1.7f, InteractableType.COOKING_INGREDIENT, 0.3f, 0.3f), false, false);
-        Interactable ladle = Item("Ladle", room, -0.45f, 0f, 1.8f, InteractableType.NONE, 0.15f, 0.5f);
+            "RejectionMultiplier", new Vector3(2f, 0f, 0f), "RejectionForce", 300f);
+        Food(Item("Soup", room, -1.75f, 0.8f, -2f, InteractableType.BOWL, 0.4f, 0.25f), true, false);
+        Food(Item("Milk", room, -1.3f, 0.8f, -2f, InteractableType.GLASS, 0.2f, 0.35f, true), true, true);
+        Food(Item("Banana", room, -0.85f, 0.8f, -2f, InteractableType.FRUIT, 0.3f, 0.15f), true, false).gameObject.AddComponent<InteractableDisposable>();
+        Food(Item("Broccoli", room, -0.25f, 0f, -2f, InteractableType.COOKING_INGREDIENT, 0.3f, 0.3f), false, false);
+        Interactable ladle = Item("Ladle", room, -0.4f, 0f, 1.5f, InteractableType.NONE, 0.15f, 0.5f);
         Add<ChangeTransformOnDrag>(ladle.gameObject, "InteractableViewTransform", ladle.View.transform, "ScaleOnStartDrag", new Vector3(1.3f, 1.3f, 1.3f),
             "RotationOnStartDrag", new Vector3(0f, 0f, 30f));
 
         // The receiver reaches above the bin's body, where things are held over it.
-        Bin bin = Receiver<Bin>("Bin", room, new Vector3(-0.45f, 0.8f, 1.2f), new Vector3(1f, 1.6f, 0.8f), false,
+        Bin bin = Receiver<Bin>("Bin", room, new Vector3(-1.4f, 0.8f, 1.2f), new Vector3(1f, 1.6f, 0.8f), false,
             "BinTopRotationOpen", new Vector3(-70f, 0f, 0f), "BinTopPositionOpen", new Vector3(0f, 0.25f, 0.35f), "BinTopPositionClosed", new Vector3(0f, 0.1f, 0f));
         Make("BinTopView", bin.gameObject, 0f, 0.1f);
         Solid("BinBody", bin.gameObject, new Vector3(0f, -0.35f, 0f), new Vector3(0.7f, 0.9f, 0.7f));
         Wire(bin);
-
-        // Members are children of the group at start; collected in place so the last child is the top of the stack.
-        GameObject stack = Make("PlateStack", cupboard, 0f, 1.2f, 0f);
-        GameObject group = Make("ClusterGroup", stack);
-        ReceiverCluster cluster = Receiver<ReceiverCluster>("ReceiverCluster", stack, new Vector3(0f, 0.4f, 0f), new Vector3(1f, 0.8f, 0.6f), false,
-            "MaxClusterMembers", 3, "FirstMemberLocalPosition", new Vector3(-0.3f, 0f, 0f), "SeparationBetweenMembersInX", 0.3f,
-            "MembersLocalRotation", new Vector3(0f, 0f, 10f));
-        for (int i = 0; i < 3; i++)
-        {
-            Interactable plate = Item("Plate" + (i + 1), group, -0.3f + 0.3f * i, 0f, 0f, InteractableType.NONE, 0.25f, 0.1f);
-            Add<InteractableCluster>(plate.gameObject, "ParentCluster", cluster, "SetAsFirstSiblingWhenCollected", false);
-            plate.gameObject.AddComponent<InteractableDisposable>();
-        }
-        Set(cluster, "ClusterGroup", group.transform);
-        Add<DragAndDropFromCluster>(Add<BoxCollider2D>(Make("DragAndDropFromCluster", stack, 0f, 0.1f), "size", new Vector2(1f, 0.3f)).gameObject, "Cluster", cluster);
     }
 
     static void Bedroom(GameObject room)
@@ -71,7 +73,7 @@ public static class DragScene
         Solid("WardrobeBack", wardrobe, new Vector3(0f, 1.2f, 0.35f), new Vector3(1.4f, 2.4f, 0.1f));
         ReceiverStorable rail = Receiver<ReceiverStorable>("Rail", wardrobe, new Vector3(0f, 1.1f, 0f), new Vector3(1.4f, 2f, 0.6f), false,
             "DestinationsSmall", new Transform[0], "DestinationsMedium", Places("MediumPlace", wardrobe, 3, 0.6f), "DestinationsBig", new Transform[0],
-            "IsCovered", true);
+            "IsCovered", true, "ReleasePositionInZ", -2f);
         Vector3 at = rail.DestinationsMedium[0].localPosition;
         Interactable pyjamas = Item("Pyjamas", wardrobe, at.x, at.y, at.z, InteractableType.NONE, 0.4f, 0.5f);
         Wearable(pyjamas, "IsWearableOnHand", false, "IsWearableOnBody", true, "PositionOnWearingBody", new Vector3(0f, -0.2f, -0.05f));
@@ -91,10 +93,10 @@ public static class DragScene
         Set(drawerDoor, "IsDrawer", true, "DoorOpenedAngle", Vector3.zero,
             "DrawerPositionOpened", new Vector3(0f, 0.6f, -0.8f), "DrawerPositionClosed", new Vector3(0f, 0.6f, -0.3f));
 
-        Wearable(Item("Cap", room, -2f, 0.8f, 1.5f, InteractableType.NONE, 0.3f, 0.2f), "IsWearableOnHand", false, "IsWearableOnHead", true);
-        Wearable(Item("Beanie", room, -1.6f, 0.8f, 1.5f, InteractableType.HAT_SLEEP, 0.3f, 0.25f), "IsWearableOnHand", false, "IsWearableOnHead", true,
+        Wearable(Item("Cap", room, -3.2f, 0f, -2.6f, InteractableType.NONE, 0.3f, 0.2f), "IsWearableOnHand", false, "IsWearableOnHead", true);
+        Wearable(Item("Beanie", room, -2.6f, 0f, -2.6f, InteractableType.HAT_SLEEP, 0.3f, 0.25f), "IsWearableOnHand", false, "IsWearableOnHead", true,
             "HideHair", true, "PositionOnWearingHead", new Vector3(0f, -0.1f, 0f));
-        Wearable(Item("Teddy", room, -1.2f, 0.8f, 1.5f, InteractableType.PLUSH, 0.25f, 0.3f), "PositionOnWearingHand", new Vector3(0.1f, 0f, -0.1f),
+        Wearable(Item("Teddy", room, -2f, 0f, -2.6f, InteractableType.PLUSH, 0.25f, 0.3f), "PositionOnWearingHand", new Vector3(0.1f, 0f, -0.1f),
             "RotationOnWearingHand", new Vector3(0f, 30f, -20f));
     }
 

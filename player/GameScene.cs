@@ -44,6 +44,8 @@ public static class GameScene
         KitchenScene.Build(rooms.transform);
         YardsScene.Build(rooms.transform);
         PlaygroundScene.Build(rooms.transform);
+        TheatreBedroomScene.Build(rooms.transform);
+        BathroomScene.Build(rooms.transform);
 
         GameObject delegateObject = Make("GameDelegate", null);
         GameDelegate game = delegateObject.AddComponent<GameDelegate>();

@@ -9,16 +9,16 @@ public static class KitchenScene
     // Glasses show the jug's water, the tap's water (alternative 1) or a juice (alternative n = a fruit's JuiceContent).
     static readonly string[] Drinks = { "Water", "OrangeJuice", "AppleJuice" };
 
-    // Drops are told apart by x: each column of the front strip holds receivers that never answer the same thing
-    // (a glass in front of a bowl, the plate behind the third glass, the ingredient stack behind the pan, the tap behind
-    // the oven); what is only picked up stands further back.
-    const float Front = -2.9f, Back = -2.3f;
+    // Three rows. What a pourer crosses on its way to a far target is full by then or does not answer it; no target
+    // stands just one row below what is brought to it (the finger, 6% of the screen under what it carries, would then
+    // barely move it).
+    const float Front = -2f, Middle = -0.9f, Back = 0.3f;
 
     public static void Build(Transform rooms)
     {
         GameObject room = rooms.Find("Kitchen").gameObject;
 
-        GameObject tapRoot = Make("KitchenTap", room, 3.6f, 0f, Back);
+        GameObject tapRoot = Make("KitchenTap", room, 3.4f, 0f, Back);
         Art("Sink", tapRoot, 0f, 0.9f, 0.3f);
         Art("Tap", tapRoot, 0f, 2f, 0.3f);
         Art("Water", tapRoot, 0f, 1.4f, 0f);
@@ -28,14 +28,14 @@ public static class KitchenScene
         EventTrigger.Entry click = new EventTrigger.Entry();
         click.callback.AddPersistentListener(data => tap.OnKitchenTap_Tap());
         detector.AddComponent<EventTrigger>().triggers.Add(click);
-        KitchenTapReceiver under = Receiver<KitchenTapReceiver>("KitchenTapReceiver", tapRoot, new Vector3(0f, 0.8f, 0f), new Vector3(0.6f, 1.6f, 0.6f), "KitchenTap", tap);
+        KitchenTapReceiver under = Receiver<KitchenTapReceiver>("KitchenTapReceiver", tapRoot, new Vector3(0f, 0.4f, -0.1f), new Vector3(0.6f, 1.6f, 0.6f), "KitchenTap", tap);
         under.GetComponent<BoxCollider>().enabled = false;
         Set(tap, "KitchenReceiver", under.GetComponent<BoxCollider>(), "RoomController", room.GetComponent<RoomController>());
         Wire(tap);
 
         for (int i = 0; i < 3; i++)
         {
-            Interactable glass = Item("Glass" + (i + 1), room, 0.25f + 0.625f * i, Front, InteractableType.GLASS, 0.25f, 0.4f);
+            Interactable glass = Item("Glass" + (i + 1), room, 0.3f + 0.5f * i, Front, InteractableType.GLASS, 0.25f, 0.4f);
             GameObject[] views = new GameObject[Drinks.Length];
             for (int d = 0; d < Drinks.Length; d++)
             {
@@ -47,19 +47,19 @@ public static class KitchenScene
         }
         for (int i = 0; i < 2; i++)
         {
-            Interactable bowl = Item("Bowl" + (i + 1), room, 0.25f + 0.625f * i, Back, InteractableType.BOWL, 0.4f, 0.25f);
+            Interactable bowl = Item("Bowl" + (i + 1), room, 1.9f + 0.6f * i, Front, InteractableType.BOWL, 0.4f, 0.25f);
             GameObject[] views = { Art("Food", bowl.View, 0f, 0.2f, 0f), Art("FoodHalf", bowl.View, 0f, 0.15f, 0f) };
-            Add<InteractableEatable>(bowl.gameObject, "FoodViews", views, "AlternativeViews", new GameObject[0]);
+            Add<InteractableEatable>(bowl.gameObject, "IsEmpty", i == 1, "FoodViews", views, "AlternativeViews", new GameObject[0]);
             Own<ServingReceiver>(bowl, "Interactable", bowl, "InteractableToServe", InteractableType.BOWL_REFILLER);
         }
 
-        Interactable jug = Item("Jug", room, 0.2f, -1.2f, InteractableType.GLASSFILLER, 0.35f, 0.5f);
+        Interactable jug = Item("Jug", room, 3.5f, Front, InteractableType.GLASSFILLER, 0.35f, 0.5f);
         Art("JugContent", jug.View, 0f, 0.25f, 0f);
         Add<InteractableServing>(jug.gameObject);
         Wire(jug.gameObject.AddComponent<Jug>());
         jug.gameObject.AddComponent<InteractableWearable>();
 
-        Interactable blender = Item("Blender", room, 2.15f, Front, InteractableType.GLASSFILLER, 0.4f, 0.8f);
+        Interactable blender = Item("Blender", room, 0.8f, Middle, InteractableType.GLASSFILLER, 0.4f, 0.8f);
         Transform[] contents = new Transform[Drinks.Length];
         for (int d = 0; d < Drinks.Length; d++)
         {
@@ -72,12 +72,12 @@ public static class KitchenScene
 
         for (int i = 1; i < Drinks.Length; i++)
         {
-            Interactable fruit = Item(Drinks[i].Replace("Juice", ""), room, 1.1f + 0.7f * i, -1.2f, InteractableType.FRUIT, 0.25f, 0.25f);
+            Interactable fruit = Item(Drinks[i].Replace("Juice", ""), room, 1.2f * i - 1f, Middle, InteractableType.FRUIT, 0.25f, 0.25f);
             Add<BackyardFruit>(fruit.gameObject, "JuiceContent", i + 1);
             fruit.gameObject.AddComponent<InteractableDisposable>();
         }
 
-        Interactable pan = Item("CookingPan", room, 2.85f, Front, InteractableType.BOWL_REFILLER, 0.6f, 0.3f);
+        Interactable pan = Item("CookingPan", room, 3.4f, Middle, InteractableType.BOWL_REFILLER, 0.6f, 0.3f);
         Art("PanContent", pan.View, 0f, 0.2f, 0f);
         Add<InteractableServing>(pan.gameObject, "HasContent", false);
         CookingPan cooking = pan.gameObject.AddComponent<CookingPan>();
@@ -86,7 +86,7 @@ public static class KitchenScene
         Own<PanReceiver>(pan, "CookingPan", cooking);
 
         // The members are made before the stack, so their Interactable.Start reads gravity before the stack collects them.
-        GameObject stack = Make("IngredientStack", room, 2.85f, 0f, Back);
+        GameObject stack = Make("IngredientStack", room, 2.4f, 0f, Back);
         GameObject group = Make("ClusterGroup", stack);
         for (int i = 0; i < 3; i++)
         {
@@ -94,7 +94,7 @@ public static class KitchenScene
             ingredient.gameObject.AddComponent<InteractableDisposable>();
             ingredient.gameObject.AddComponent<InteractableCluster>();
         }
-        ReceiverCluster cluster = Receiver<ReceiverCluster>("ReceiverCluster", stack, new Vector3(0f, 0.5f, 0f), new Vector3(0.7f, 1f, 0.6f),
+        ReceiverCluster cluster = Receiver<ReceiverCluster>("ReceiverCluster", stack, new Vector3(0f, 0f, 0f), new Vector3(0.7f, 0.8f, 0.5f),
             "ClusterGroup", group.transform, "MaxClusterMembers", 3, "FirstMemberLocalPosition", new Vector3(-0.2f, 0f, 0f), "SeparationBetweenMembersInX", 0.2f);
         foreach (InteractableCluster member in group.GetComponentsInChildren<InteractableCluster>())
         {
@@ -102,7 +102,7 @@ public static class KitchenScene
         }
         Add<DragAndDropFromCluster>(Add<BoxCollider2D>(Make("DragAndDropFromCluster", stack, 0f, 0.1f), "size", new Vector2(0.7f, 0.25f)).gameObject, "Cluster", cluster);
 
-        GameObject oven = Make("Oven", room, 3.6f, 0f, Front);
+        GameObject oven = Make("Oven", room, 1f, 0f, Back);
         Art("OvenView", oven, 0f, 0.4f, 0f);
         Art("OvenLight", oven, 0f, 0.7f, 0f);
         GameObject doorObject = Make("OvenDoor", oven, 0f, 0.4f, -0.3f);
@@ -111,15 +111,15 @@ public static class KitchenScene
         Door door = Add<Door>(doorObject, "DoorOpenedAngle", new Vector3(-90f, 0f, 0f), "ColliderScaleOpen", Vector3.one, "ColliderScaleClosed", Vector3.one,
             "ColliderPositionOpen", doorObject.transform.localPosition, "ColliderPositionClosed", doorObject.transform.localPosition);
         Transform place = Make("OvenPlace", oven, 0f, 0.1f).transform;
-        ReceiverStorable shelf = Receiver<ReceiverStorable>("ReceiverStorable", oven, new Vector3(0f, 0.75f, 0f), new Vector3(0.7f, 1.5f, 0.6f),
+        ReceiverStorable shelf = Receiver<ReceiverStorable>("ReceiverStorable", oven, new Vector3(0f, 0.25f, 0f), new Vector3(0.8f, 1.3f, 0.7f),
             "DestinationsSmall", new[] { place }, "DestinationsMedium", new[] { place }, "DestinationsBig", new Transform[0],
             "InteractablesStoredOnStart", new InteractableStorable[0], "OwnerDoor", door, "ReleasePositionInZ", -0.5f);
         Set(door, "DetectorsActivatedWhenOpened", new[] { shelf.gameObject });
         Wire(door);
         Wire(Add<Cooker>(oven, "ReceiverStorable", shelf, "OvenDoor", door));
 
-        Interactable plate = Item("Plate", room, 1.5f, Back, InteractableType.NONE, 0.6f, 0.08f);
-        PlateReceiver onPlate = Receiver<PlateReceiver>("PlateReceiver", plate.gameObject, new Vector3(0f, 0.5f, 0f), new Vector3(0.7f, 1f, 0.6f), "Interactable", plate);
+        Interactable plate = Item("Plate", room, 2.2f, Middle, InteractableType.NONE, 0.6f, 0.08f);
+        PlateReceiver onPlate = Receiver<PlateReceiver>("PlateReceiver", plate.gameObject, new Vector3(0f, 0.1f, 0f), new Vector3(0.7f, 1f, 0.7f), "Interactable", plate);
         Add<PlateTouch>(plate.gameObject, "FruitReceiver", onPlate.gameObject);
         plate.gameObject.AddComponent<InteractableWearable>();
     }
@@ -143,12 +143,12 @@ public static class KitchenScene
         return Add<T>(go, fields);
     }
 
-    // A receiver on the item itself, taller than it (rays come down steeply), switched off while the item is dragged.
+    // A receiver on the item itself, a little larger and reaching below the floor (the drag's ray aims at the feet of what
+    // is carried, so over a low target it passes under the target's middle), switched off while the item is dragged.
     static T Own<T>(Interactable item, params object[] fields) where T : Component
     {
-        Vector3 size = ((BoxCollider)item.SurfaceCollider).size + new Vector3(0.1f, 0f, 0.1f);
-        size.y = 1.5f;
-        T receiver = Receiver<T>(typeof(T).Name, item.gameObject, new Vector3(0f, 0.75f, 0f), size, fields);
+        Vector3 size = ((BoxCollider)item.SurfaceCollider).size + new Vector3(0.1f, 0.6f, 0.1f);
+        T receiver = Receiver<T>(typeof(T).Name, item.gameObject, new Vector3(0f, size.y / 2f - 0.4f, 0f), size, fields);
         Set(item.TouchCollider.GetComponent<InteractableDragAndDrop>(), "ReceiverToDeactivateOnDrag", receiver.gameObject);
         return receiver;
     }

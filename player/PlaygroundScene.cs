@@ -62,13 +62,13 @@ public static class PlaygroundScene
 
     static void Rocker(GameObject view)
     {
-        GameObject root = Make("Rocker", view, 0.7f, 0f, 1.1f);
+        GameObject root = Make("Rocker", view, 1f, 0f, 1.2f);
         GameObject rocker = Make("RockerView", root);
         rocker.transform.localRotation = Quaternion.Euler(0f, 330f, 0f);
         Art("RockerGiraffe", rocker);
         Art("RockerZebra", rocker);
         GameObject anchor = Make("ParentAnchorWhenCaptured", rocker, 0f, 0.5f, 0f);
-        Ride<Rocker>(root, anchor, new Vector3(1.2f, 1.2f, 1f), false, "SitDown", true, true, Vector3.zero, rocker.transform);
+        Ride<Rocker>(root, anchor, new Vector3(1f, 1.2f, 1f), false, "SitDown", true, true, Vector3.zero, rocker.transform);
     }
 
     // The skate rolls on its wheels between two low walls; its body box is the drop receiver.
@@ -89,12 +89,12 @@ public static class PlaygroundScene
     // The locomotive and its wagon run round the same loop (in the Train's space), the wagon a car length behind.
     static void Train(GameObject view)
     {
-        GameObject root = Make("Train", view, 1.4f, 0f, -0.9f);
+        GameObject root = Make("Train", view, 2.8f, 0f, 1.35f);
         Art("TrainTrackView", root);
         Vector3[] track =
         {
-            new Vector3(-0.9f, 0f, -0.4f), new Vector3(0.9f, 0f, -0.4f), new Vector3(1.2f, 0f, 0f),
-            new Vector3(0.9f, 0f, 0.4f), new Vector3(-0.9f, 0f, 0.4f), new Vector3(-1.2f, 0f, 0f)
+            new Vector3(-0.6f, 0f, -0.3f), new Vector3(0.6f, 0f, -0.3f), new Vector3(0.9f, 0f, 0f),
+            new Vector3(0.6f, 0f, 0.3f), new Vector3(-0.6f, 0f, 0.3f), new Vector3(-0.9f, 0f, 0f)
         };
         GameObject engine = Make("TrainPathAnimator", root);
         Art("EngineView", engine);
@@ -103,13 +103,13 @@ public static class PlaygroundScene
         Art("WagonView", wagon);
         Add<PathMagicAnimator>(wagon, "waypoints", track, "velocity", 1.5f, "distance", 0f);
         GameObject anchor = Make("ParentAnchorWhenCaptured", engine, 0f, 0.4f, 0f);
-        Ride<Train>(root, anchor, new Vector3(3.2f, 0.8f, 1.4f), false, "SitDown", true, true, Vector3.zero);
+        Ride<Train>(root, anchor, new Vector3(2.6f, 0.8f, 1.2f), false, "SitDown", true, true, Vector3.zero);
     }
 
     // Seven balloons parked in the dispenser (the top one shown), its drag area, and the roof they pop against.
     static void Balloons(GameObject view)
     {
-        GameObject root = Make("BalloonDispenser", view, -1.3f, 0f, 0.3f);
+        GameObject root = Make("BalloonDispenser", view, -1.3f, 0f, -0.1f);
         Art("BalloonDispenserView", root);
         BalloonReceiver dispenser = root.AddComponent<BalloonReceiver>();
         GameObject group = Make("BalloonGroup", root, 0f, 0.6f, 0f);
@@ -124,10 +124,10 @@ public static class PlaygroundScene
         Add<BalloonDispenserDragAndDrop>(area, "BalloonDispenser", dispenser);
         Wire(dispenser);
 
-        GameObject roof = Make("Roof", view, -1.3f, 2f, 1.4f);
+        GameObject roof = Make("Roof", view, -1.3f, 2.9f, 0.6f);
         roof.tag = "Roof";
         Art("RoofView", roof);
-        Box(roof, Vector3.zero, new Vector3(2f, 0.2f, 1.2f), false);
+        Box(roof, Vector3.zero, new Vector3(2f, 0.2f, 2.4f), false);
     }
 
     // The robot starts stored on its shelf; the Animator's clip events reach RobotAnimator when AnimateRobot turns on and off.
@@ -156,14 +156,14 @@ public static class PlaygroundScene
 
     static void Wand(GameObject view)
     {
-        Interactable wand = Kids.Make("Wand", view, new Vector3(-0.4f, 0f, -2.9f), InteractableType.NONE, new Vector3(0.15f, 0.7f, 0.15f));
+        Interactable wand = Kids.Make("Wand", view, new Vector3(-1.6f, 0f, -3f), InteractableType.NONE, new Vector3(0.15f, 0.7f, 0.15f));
         Make<ParticleSystem>("Sparkles", wand.View, 0f, 0.7f, 0f);
         Wire(wand.gameObject.AddComponent<Wand>());
     }
 
     static void Windmill(GameObject view)
     {
-        GameObject root = Make("Windmill", view, 3.7f, 0f, 1.3f);
+        GameObject root = Make("Windmill", view, 2.2f, 0f, -1.4f);
         Art("WindmillView", root);
         Art("WindmillBlades", Make("WindmillAxes", root, 0f, 2.2f, -0.1f));
         Add<BoxCollider2D>(root, "offset", new Vector2(0f, 2.2f), "size", new Vector2(1.6f, 1.6f));
@@ -173,7 +173,7 @@ public static class PlaygroundScene
     // The balls are made before the Gachapon so that they have started (and kept their gravity) when it puts them away.
     static void Gachapon(GameObject view)
     {
-        GameObject root = Make("Gachapon", view, 1.2f, 0f, -2.6f);
+        GameObject root = Make("Gachapon", view, 0.8f, 0f, -2.6f);
         Art("GachaponBody", Make("GachaponView", root));
         GameObject detector = Make("TouchDetector", root, 0f, 0.8f, -0.3f);
         Add<BoxCollider2D>(detector, "size", new Vector2(0.8f, 1.4f));

@@ -24,7 +24,7 @@ public static class YardsScene
         Art("BirdLeftWing", bird, 0.15f, 0f, 0f).transform.localRotation = Quaternion.Euler(0f, 0f, 45f);
         Art("BirdRightWing", bird, -0.15f, 0f, 0f).transform.localRotation = Quaternion.Euler(0f, 0f, -45f);
         Add<BoxCollider2D>(Make("TouchDetector", tree, 0f, 2.8f), "size", new Vector2(3f, 2.4f));
-        Receiver<Frontyard_Tree>(tree, new Vector3(0f, 2.25f, 0f), new Vector3(3.2f, 3.5f, 2f));
+        Receiver<Frontyard_Tree>(tree, new Vector3(0f, 2.25f, 0f), new Vector3(2.6f, 3.5f, 2f));
         Wire(tree.GetComponent<Frontyard_Tree>());
 
         GameObject star = Make("FrontyardStar", room, -1.6f, 0f, 1f);

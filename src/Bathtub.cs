@@ -105,6 +105,7 @@ public class Bathtub : MonoBehaviour, ICaptureCharacterEvents, IPointerClickHand
 			return;
 		}
 
+		isBusy = true;
 		Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnFaucetTap,
 		                                                  ZenraNia.SoundKitChannel.SFX_CHANNEL);
 

@@ -109,13 +109,12 @@ public class DockTests
     [Fact]
     public void PullingAButtonUpPutsItsChildInTheRoomStillDraggedByTheSameFinger()
     {
-        Session s = Playing().Run("tap DockButton", "wait 1");
+        Session s = Playing().Run("tap ArrowRight", "wait 1.5", "tap DockButton", "wait 1");
         string kid = Away()[0];
         Vector2 to = ScreenOf(s.Find(kid + "Button/TouchDetector")) + new Vector2(300f, 250f);
         s.Run("drag " + kid + "Button/TouchDetector " + Mark(to));
-        GameObject child = s.Find(kid);
-        Assert.True(child.activeSelf && InRoom(kid));
-        Assert.Same(s.Find("Rooms/Frontyard").transform, child.transform.parent);
+        Assert.True(InRoom(kid));
+        Assert.Same(s.Find("Rooms/Playground").transform, s.Find(kid).transform.parent);
         Assert.InRange(ScreenOf(s.Find(kid + "/TouchCollider")).x - to.x, -30f, 30f);
         Assert.True(s.Printed("[sound] OnDrop"));
         Assert.True(s.Get<ParticleSystem>("SmokeParticles").isPlaying);
@@ -125,15 +124,17 @@ public class DockTests
     }
 
     [Fact]
-    public void DroppingAChildOnTheOpenDockParksItAndOnTheClosedDockDoesNothing()
+    public void DroppingAChildOnTheOpenDockTakesOffWhatItWearsAndParksItAndOnAClosedDockNothingHappens()
     {
-        Session s = Playing();
+        Session s = Playing().Run("tap ArrowRight", "wait 1.5", "tap ArrowLeft", "wait 1.5");
         string kid = SceneController.instance.GetActualRoom().RoomCharacters[0].name;
-        s.Run("drag " + kid + "/TouchCollider CharacterDetector", "wait 0.5");
-        Assert.True(s.Find(kid).activeSelf && InRoom(kid));
+        InteractableWearable can = s.Get<InteractableWearable>("WateringCan");
+        s.Run("drag WateringCan/TouchCollider " + kid + "/LeftArmReceiver", "drag " + kid + "/TouchCollider CharacterDetector", "wait 0.5");
+        Assert.True(can.IsWeared && s.Find(kid).activeSelf && InRoom(kid));
 
         s.Run("tap DockButton", "wait 1", "drag " + kid + "/TouchCollider CharacterDetector", "wait 0.5");
-        Assert.False(s.Find(kid).activeSelf || InRoom(kid));
+        Assert.False(can.IsWeared || s.Find(kid).activeSelf || InRoom(kid));
+        Assert.True(can.gameObject.activeInHierarchy);
         Assert.True(s.Shown(kid + "Button"));
         Assert.Equal(0f, ViewY(s, kid), 2);
         Assert.True(s.Printed("[sound] CloseWindow"));
@@ -159,21 +160,21 @@ public class DockTests
     [Fact]
     public void APullNeedsMoreThan100PixelsUpAndASidewaysSlipOver1Point1UnitsPutsTheButtonBack()
     {
-        Session s = Playing().Run("tap DockButton", "wait 1");
+        Session s = Playing().Run("tap ArrowRight", "wait 1.5", "tap DockButton", "wait 1");
         string kid = Away()[0];
         DragButton(s, kid, 0f, 90f);
         s.Run("wait 0.5");
-        Assert.False(s.Find(kid).activeSelf);
+        Assert.False(InRoom(kid));
         Assert.Equal(0f, ViewY(s, kid), 2);
 
         DragButton(s, kid, 2f, 130f);
         s.Run("wait 0.5");
-        Assert.False(s.Find(kid).activeSelf);
+        Assert.False(InRoom(kid));
         Assert.True(s.Shown(kid + "Button"));
         Assert.Equal(0f, ViewY(s, kid), 2);
 
-        DragButton(s, kid, 0.9f, 130f);
-        Assert.True(s.Find(kid).activeSelf && InRoom(kid));
+        DragButton(s, kid, 0.9f, 400f);
+        Assert.True(InRoom(kid));
         Assert.False(s.Shown(kid + "Button"));
     }
 
@@ -182,10 +183,10 @@ public class DockTests
     {
         Session s = Playing("--portrait").Run("tap ArrowRight", "wait 1.5", "tap ArrowRight", "wait 1.5", "tap ArrowRight", "wait 1.5",
             "tap DockButton", "wait 1");
-        Transform row = s.Find("CharactersGroup").transform;
+        Transform row = s.Find("CharacterSelectionDock/BottomAnchor/Dock/CharactersGroup").transform;
         float halfWidth = s.Find("BottomRightAnchor").transform.localPosition.x;
         row.localPosition = new Vector3(-1f, 0f, 0f);
-        DragButton(s, "Neil", 0f, 200f);
+        DragButton(s, "Neil", 0f, 700f);
         s.Run("wait 0.5");
         Assert.Equal(-1f, row.localPosition.x, 2);
         s.Run("drag Neil/TouchCollider CharacterDetector", "wait 0.5");

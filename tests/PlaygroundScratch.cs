@@ -27,10 +27,10 @@ public class PlaygroundScratch
                 string hits = "ray " + go.transform.position + ":"; for (int h = 0; h < n; h++) hits += " " + Session.PathOf(hs[h].collider.transform) + "@" + hs[h].point; s.Lines.Add(hits);
                 continue;
             }
-            if (c.StartsWith("drag ") && c.EndsWith(" hold"))
+            if (c.StartsWith("drag ") && c.Contains(" hold"))
             {
                 string[] w = c.Split(' '); Input.Drag(s.Find(w[1]), s.Find(w[2]), 0.5f);
-                for (int i = 0; i < 38; i++) { Host.Step(); if (i % 3 == 0) s.Lines.Add(i + " " + s.Find(w[1]).transform.parent.position); }
+                for (int i = 0; i < 38; i++) { Host.Step(); if (i % 2 == 0) s.Lines.Add(i + " " + (w.Length > 4 ? s.Find(w[4]).transform.position : s.Find(w[1]).transform.parent.position)); }
                 s.Lines.Add("held at " + s.Find(w[1]).transform.parent.position);
                 continue;
             }
