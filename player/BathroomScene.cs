@@ -28,7 +28,7 @@ public static class BathroomScene
         Art("BathtubView", root, 0f, 0.45f, 0f);
         Add<BoxCollider>(Make("BathtubBody", root), "center", new Vector3(0f, 0.45f, 0f), "size", new Vector3(2f, 0.9f, 1f));
         Add<Transform>(Art("BathtubWater", root, 0.05f, 0.262f, 0f), "localScale", new Vector3(0.3f, 1f, 0.3f));
-        Make("WaterView", root);
+        Make("WaterView", root); // holds only the floating toys: Bathtub reads an Interactable off each of its children
         Art("Tap", root, 0.85f, 1.1f, 0.4f);
         Art("WaterEffect", root, 0.85f, 0.8f, 0.35f);
         GameObject anchor = Make("ParentAnchorWhenCaptured", root, 0f, 0.25f, 0.1f);

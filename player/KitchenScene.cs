@@ -35,7 +35,7 @@ public static class KitchenScene
 
         for (int i = 0; i < 3; i++)
         {
-            Interactable glass = Item("Glass" + (i + 1), room, 0.3f + 0.5f * i, Front, InteractableType.GLASS, 0.25f, 0.4f);
+            Interactable glass = Item("Glass" + (i + 1), room, 0.9f + 0.5f * i, Front, InteractableType.GLASS, 0.25f, 0.4f);
             GameObject[] views = new GameObject[Drinks.Length];
             for (int d = 0; d < Drinks.Length; d++)
             {
@@ -47,19 +47,19 @@ public static class KitchenScene
         }
         for (int i = 0; i < 2; i++)
         {
-            Interactable bowl = Item("Bowl" + (i + 1), room, 1.9f + 0.6f * i, Front, InteractableType.BOWL, 0.4f, 0.25f);
+            Interactable bowl = Item("Bowl" + (i + 1), room, 2.5f + 0.5f * i, Front, InteractableType.BOWL, 0.4f, 0.25f);
             GameObject[] views = { Art("Food", bowl.View, 0f, 0.2f, 0f), Art("FoodHalf", bowl.View, 0f, 0.15f, 0f) };
             Add<InteractableEatable>(bowl.gameObject, "IsEmpty", i == 1, "FoodViews", views, "AlternativeViews", new GameObject[0]);
             Own<ServingReceiver>(bowl, "Interactable", bowl, "InteractableToServe", InteractableType.BOWL_REFILLER);
         }
 
-        Interactable jug = Item("Jug", room, 3.5f, Front, InteractableType.GLASSFILLER, 0.35f, 0.5f);
+        Interactable jug = Item("Jug", room, 3.6f, Front, InteractableType.GLASSFILLER, 0.35f, 0.5f);
         Art("JugContent", jug.View, 0f, 0.25f, 0f);
         Add<InteractableServing>(jug.gameObject);
         Wire(jug.gameObject.AddComponent<Jug>());
         jug.gameObject.AddComponent<InteractableWearable>();
 
-        Interactable blender = Item("Blender", room, 0.8f, Middle, InteractableType.GLASSFILLER, 0.4f, 0.8f);
+        Interactable blender = Item("Blender", room, 0.3f, Front, InteractableType.GLASSFILLER, 0.4f, 0.8f);
         Transform[] contents = new Transform[Drinks.Length];
         for (int d = 0; d < Drinks.Length; d++)
         {
@@ -72,12 +72,12 @@ public static class KitchenScene
 
         for (int i = 1; i < Drinks.Length; i++)
         {
-            Interactable fruit = Item(Drinks[i].Replace("Juice", ""), room, 1.2f * i - 1f, Middle, InteractableType.FRUIT, 0.25f, 0.25f);
+            Interactable fruit = Item(Drinks[i].Replace("Juice", ""), room, 0.5f + 0.5f * i, Middle, InteractableType.FRUIT, 0.25f, 0.25f);
             Add<BackyardFruit>(fruit.gameObject, "JuiceContent", i + 1);
             fruit.gameObject.AddComponent<InteractableDisposable>();
         }
 
-        Interactable pan = Item("CookingPan", room, 3.4f, Middle, InteractableType.BOWL_REFILLER, 0.6f, 0.3f);
+        Interactable pan = Item("CookingPan", room, 3.5f, Middle, InteractableType.BOWL_REFILLER, 0.6f, 0.3f);
         Art("PanContent", pan.View, 0f, 0.2f, 0f);
         Add<InteractableServing>(pan.gameObject, "HasContent", false);
         CookingPan cooking = pan.gameObject.AddComponent<CookingPan>();

@@ -39,8 +39,8 @@ public static class PlaygroundScene
     {
         root.layer = 13;
         Box(root, new Vector3(0f, size.y / 2f, 0f), size, !solid);
-        GameObject detector = Make("TouchDetector", anchor, 0f, 0.6f, -0.3f);
-        BoxCollider2D area = Add<BoxCollider2D>(detector, "size", new Vector2(0.9f, 1.2f));
+        GameObject detector = Make("TouchDetector", anchor, 0f, 0.9f, -0.3f);
+        BoxCollider2D area = Add<BoxCollider2D>(detector, "size", new Vector2(0.9f, 1.4f));
         CaptureCharacter capture = Add<CaptureCharacter>(root, "CharacterAnimationWhenCaptured", pose, "CharacterEyesNormalVisible", !smile,
             "CharacterEyesSmileVisible", smile, "CharacterMouthVisible", mouth, "TouchDetector", area,
             "ParentAnchorWhenCaptured", anchor.transform, "CharacterLocalRotationWhenCaptured", face, "RotationAnchor", rotationAnchor);
@@ -52,17 +52,17 @@ public static class PlaygroundScene
 
     static void Swing(GameObject view)
     {
-        GameObject root = Make("Swing", view, -3.4f, 0f, 1f);
+        GameObject root = Make("Swing", view, -3.75f, 0f, 1.3f);
         Art("SwingFrame", root);
         GameObject seat = Make("SwingSeat", root, 0f, 2.2f, 0f);
         Art("SwingSeatView", seat, 0f, -1.7f, 0f);
         GameObject anchor = Make("ParentAnchorWhenCaptured", seat, 0f, -1.65f, 0f);
-        Ride<Swing>(root, anchor, new Vector3(1f, 1.4f, 1f), false, "SitDown", false, false, Vector3.zero);
+        Ride<Swing>(root, anchor, new Vector3(0.9f, 1.4f, 1f), false, "SitDown", false, false, Vector3.zero);
     }
 
     static void Rocker(GameObject view)
     {
-        GameObject root = Make("Rocker", view, 1f, 0f, 1.2f);
+        GameObject root = Make("Rocker", view, -0.3f, 0f, 1.3f);
         GameObject rocker = Make("RockerView", root);
         rocker.transform.localRotation = Quaternion.Euler(0f, 330f, 0f);
         Art("RockerGiraffe", rocker);
@@ -74,34 +74,34 @@ public static class PlaygroundScene
     // The skate rolls on its wheels between two low walls; its body box is the drop receiver.
     static void Skate(GameObject view)
     {
-        GameObject root = Make("Skate", view, -2.9f, 0f, -0.8f);
+        GameObject root = Make("Skate", view, -2f, 0f, 1.3f);
         Add<Rigidbody>(root);
         Art("SkateView", root);
         GameObject anchor = Make("ParentAnchorWhenCaptured", root, 0f, 0.31f, 0f);
         Ride<Skate>(root, anchor, new Vector3(0.9f, 0.3f, 0.6f), true, "Idle", false, true, Vector3.zero);
         root.GetComponent<BoxCollider>().material = new PhysicMaterial("SkateWheels") { dynamicFriction = 0.1f };
-        foreach (float x in new[] { -1.3f, 1.3f })
+        foreach (float x in new[] { -1.15f, 1.15f })
         {
-            Box(Make(x < 0f ? "SkateWallLeft" : "SkateWallRight", view, -2.9f + x, 0f, -0.8f), new Vector3(0f, 0.25f, 0f), new Vector3(0.2f, 0.5f, 0.8f), false);
+            Box(Make(x < 0f ? "SkateWallLeft" : "SkateWallRight", view, -2f + x, 0f, 1.3f), new Vector3(0f, 0.25f, 0f), new Vector3(0.2f, 0.5f, 0.8f), false);
         }
     }
 
     // The locomotive and its wagon run round the same loop (in the Train's space), the wagon a car length behind.
     static void Train(GameObject view)
     {
-        GameObject root = Make("Train", view, 2.8f, 0f, 1.35f);
+        GameObject root = Make("Train", view, 1.6f, 0f, 1.35f);
         Art("TrainTrackView", root);
         Vector3[] track =
         {
-            new Vector3(-0.6f, 0f, -0.3f), new Vector3(0.6f, 0f, -0.3f), new Vector3(0.9f, 0f, 0f),
-            new Vector3(0.6f, 0f, 0.3f), new Vector3(-0.6f, 0f, 0.3f), new Vector3(-0.9f, 0f, 0f)
+            new Vector3(0.6f, 0f, 0.3f), new Vector3(-0.6f, 0f, 0.3f), new Vector3(-0.9f, 0f, 0f),
+            new Vector3(-0.6f, 0f, -0.3f), new Vector3(0.6f, 0f, -0.3f), new Vector3(0.9f, 0f, 0f)
         };
         GameObject engine = Make("TrainPathAnimator", root);
         Art("EngineView", engine);
-        Add<PathMagicAnimator>(engine, "waypoints", track, "velocity", 1.5f, "distance", 1f);
+        Add<PathMagicAnimator>(engine, "waypoints", track, "velocity", 1.5f, "distance", 1.4f);
         GameObject wagon = Make("WagonPathAnimator", root);
         Art("WagonView", wagon);
-        Add<PathMagicAnimator>(wagon, "waypoints", track, "velocity", 1.5f, "distance", 0f);
+        Add<PathMagicAnimator>(wagon, "waypoints", track, "velocity", 1.5f, "distance", 0.4f);
         GameObject anchor = Make("ParentAnchorWhenCaptured", engine, 0f, 0.4f, 0f);
         Ride<Train>(root, anchor, new Vector3(2.6f, 0.8f, 1.2f), false, "SitDown", true, true, Vector3.zero);
     }
@@ -109,7 +109,7 @@ public static class PlaygroundScene
     // Seven balloons parked in the dispenser (the top one shown), its drag area, and the roof they pop against.
     static void Balloons(GameObject view)
     {
-        GameObject root = Make("BalloonDispenser", view, -1.3f, 0f, -0.1f);
+        GameObject root = Make("BalloonDispenser", view, -1.9f, 0f, -1f);
         Art("BalloonDispenserView", root);
         BalloonReceiver dispenser = root.AddComponent<BalloonReceiver>();
         GameObject group = Make("BalloonGroup", root, 0f, 0.6f, 0f);
@@ -124,7 +124,7 @@ public static class PlaygroundScene
         Add<BalloonDispenserDragAndDrop>(area, "BalloonDispenser", dispenser);
         Wire(dispenser);
 
-        GameObject roof = Make("Roof", view, -1.3f, 2.9f, 0.6f);
+        GameObject roof = Make("Roof", view, -1.9f, 2.9f, -1f);
         roof.tag = "Roof";
         Art("RoofView", roof);
         Box(roof, Vector3.zero, new Vector3(2f, 0.2f, 2.4f), false);
@@ -133,10 +133,10 @@ public static class PlaygroundScene
     // The robot starts stored on its shelf; the Animator's clip events reach RobotAnimator when AnimateRobot turns on and off.
     static void Robot(GameObject view)
     {
-        GameObject shelf = Make("RobotShelf", view, 3.8f, 0f, -0.9f);
+        GameObject shelf = Make("RobotShelf", view, 3.85f, 0f, 1.3f);
         shelf.layer = 13;
         Art("RobotShelfView", shelf);
-        Box(shelf, new Vector3(0f, 0.5f, 0f), new Vector3(0.8f, 1f, 0.6f), true);
+        Box(shelf, new Vector3(0f, 0.5f, 0f), new Vector3(0.7f, 1f, 0.6f), true);
         GameObject place = Make("RobotPlace", shelf, 0f, 1f, 0f);
 
         Interactable robot = Kids.Make("Robot", shelf, place.transform.localPosition, InteractableType.NONE, new Vector3(0.6f, 0.8f, 0.5f), true);
@@ -156,14 +156,14 @@ public static class PlaygroundScene
 
     static void Wand(GameObject view)
     {
-        Interactable wand = Kids.Make("Wand", view, new Vector3(-1.6f, 0f, -3f), InteractableType.NONE, new Vector3(0.15f, 0.7f, 0.15f));
+        Interactable wand = Kids.Make("Wand", view, new Vector3(-0.2f, 0f, -2.8f), InteractableType.NONE, new Vector3(0.15f, 0.7f, 0.15f));
         Make<ParticleSystem>("Sparkles", wand.View, 0f, 0.7f, 0f);
         Wire(wand.gameObject.AddComponent<Wand>());
     }
 
     static void Windmill(GameObject view)
     {
-        GameObject root = Make("Windmill", view, 2.2f, 0f, -1.4f);
+        GameObject root = Make("Windmill", view, 2.3f, 0f, -1.3f);
         Art("WindmillView", root);
         Art("WindmillBlades", Make("WindmillAxes", root, 0f, 2.2f, -0.1f));
         Add<BoxCollider2D>(root, "offset", new Vector2(0f, 2.2f), "size", new Vector2(1.6f, 1.6f));
@@ -173,7 +173,7 @@ public static class PlaygroundScene
     // The balls are made before the Gachapon so that they have started (and kept their gravity) when it puts them away.
     static void Gachapon(GameObject view)
     {
-        GameObject root = Make("Gachapon", view, 0.8f, 0f, -2.6f);
+        GameObject root = Make("Gachapon", view, 0.6f, 0f, -2.4f);
         Art("GachaponBody", Make("GachaponView", root));
         GameObject detector = Make("TouchDetector", root, 0f, 0.8f, -0.3f);
         Add<BoxCollider2D>(detector, "size", new Vector2(0.8f, 1.4f));

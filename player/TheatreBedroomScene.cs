@@ -107,7 +107,7 @@ public static class TheatreBedroomScene
         {
             Hand(Item(Plushes[i], room, 1.6f + 0.5f * i, 0f, -2.4f, InteractableType.PLUSH, new Vector2(0.3f, 0.35f))).gameObject.AddComponent<BedPlush>();
         }
-        // Plush toys of the bedroom's other furniture lie in the bed as well.
+        // Bed puts every PLUSH in through its BedPlush: the bedroom's other plush toys (issue 6's Teddy) get one as well.
         foreach (Interactable toy in room.GetComponentsInChildren<Interactable>(true))
         {
             if (toy.InteractableType == InteractableType.PLUSH && toy.GetComponent<BedPlush>() == null)
@@ -117,14 +117,14 @@ public static class TheatreBedroomScene
         }
         Hand(Item("Book", room, 3.05f, 0f, -2.4f, InteractableType.NONE, new Vector2(0.3f, 0.1f)));
 
-        GameObject window = Make("Curtains", room, 2.2f, 2.3f, 1f);
-        Art("Window", window, 0f, 0f, 0.05f);
+        GameObject window = Make("Curtains", room, 2.2f, 2.3f, 0.8f);
+        Art("Window", window, 0f, 0f, 0.1f);
         for (int side = -1; side <= 1; side += 2)
         {
             string s = side < 0 ? "Left" : "Right";
             Art(s + "CurtainArt", Make(s + "CurtainView", window, side * 1.3f), -side * 0.65f, 0f, -0.02f);
         }
-        Add<Light>(Make("LightBehindCurtains", window, 0f, 0f, 0.3f), "intensity", 0.24f);
+        Add<Light>(Make("LightBehindCurtains", window, 0f, 0f, 0.2f), "intensity", 0.24f);
         Add<ParticleSystem>(Make("Sunbeam", window, 0f, -1f, -1f), "loop", true, "startColor", new Color(1f, 0.95f, 0.7f, 0.098f));
         Curtains curtains = Add<Curtains>(window, "Glow", Camera.main.transform.Find("Glow").gameObject);
         Wire(curtains);

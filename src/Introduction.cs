@@ -175,6 +175,8 @@ public class Introduction : MonoBehaviour {
         child.InteractableCharacter.CharacterPose.SetMouthVisible( false );
 
         SceneController.instance.GetRoom( numRoom ).OnCharacterJoined( child.InteractableCharacter );
+        // The last walkers arrive after the intro has ended, so the dock is brought up to date on each arrival.
+        CharacterSelectionDock.OnRoomChanged();
     }
 
     void EndIntroduction() {

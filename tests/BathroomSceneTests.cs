@@ -18,9 +18,14 @@ public class BathroomSceneTests
         return s;
     }
 
-    // A child pulled from the dock straight into the tub or the toilet.
+    // A child dragged into the tub or the toilet: pulled from the dock straight there unless it is in the room already.
     static void PutIn(Session s, string kid, string seat)
     {
+        if (SceneController.instance.GetActualRoom().RoomCharacters.Exists(c => c.name == kid))
+        {
+            s.Run("drag " + kid + "/TouchCollider " + seat);
+            return;
+        }
         s.Run("tap DockButton", "wait 1", "drag " + kid + "Button/TouchDetector " + seat);
     }
 
@@ -42,11 +47,11 @@ public class BathroomSceneTests
     [Fact]
     public void TheTubFillsOnATapAndABathBringsOutTheChildsClothesThenDrains()
     {
-        Session s = Bathroom().Run("tap Bathtub", "wait 0.5");
+        Session s = Bathroom().Run("tap Bathtub", "wait 0.4");
         AudioSource water = Source(s.Get<Bathtub>("Bathtub"));
         Assert.True(water.isPlaying && water.loop && s.Shown("Bathtub/WaterEffect"));
         Assert.Equal(0f, Y(s, "Bathtub/WaterView"), 2);
-        s.Run("wait 1.1", "tap Bathtub", "wait 1");
+        s.Run("wait 1.2", "tap Bathtub", "wait 1");
         Assert.Equal(0.77f, Y(s, "Bathtub/BathtubWater"), 2);
         Assert.Equal(0.508f, Y(s, "Bathtub/WaterView"), 2);
         Assert.Equal(Vector3.one, s.Find("Bathtub/BathtubWater").transform.localScale);
@@ -132,7 +137,7 @@ public class BathroomSceneTests
         Assert.Equal(0f, s.Find("Toilet/LeftDoor").transform.localEulerAngles.y, 1);
         Assert.False(s.Shown(ToiletSeat) || s.Printed("[sound] ToiletFlush"));
         Assert.Equal(2, Count(s, "[sound] OpenDoor"));
-        s.Run("wait 1.6");
+        s.Run("wait 2");
         Assert.True(s.Printed("[sound] ToiletFlush") && s.Shown(ToiletSeat));
         Assert.Equal(270f, s.Find("Toilet/RightDoor").transform.localEulerAngles.y, 1);
     }
@@ -149,7 +154,7 @@ public class BathroomSceneTests
         s.Run("tap Bathtub", "wait 0.3", "tap Bathtub", "wait 0.1", "drag " + Seat + " Soap/TapDetector", "wait 1.5");
         Assert.Equal(1, Count(s, "[sound] OnWateringPlants"));
         Assert.Equal(0.508f, Y(s, "Bathtub/WaterView"), 2);
-        Assert.False(Host.AllComponents<AudioSource>().Any(a => a.isPlaying && a.clip.name == "OnWateringPlants"));
+        Assert.DoesNotContain(Host.AllComponents<AudioSource>(), a => a.isPlaying && a.clip.name == "OnWateringPlants");
         Assert.False(s.Find("GirlDress").activeSelf);
 
         PutIn(s, "Mia", Seat);

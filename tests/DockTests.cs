@@ -52,9 +52,9 @@ public class DockTests
         return new Vector2(p.x, p.y);
     }
 
-    // A named empty object at that screen point, for the finger to aim at.
     static int marks;
 
+    // A named empty object at that screen point, for the finger to aim at.
     static string Mark(Vector2 screen)
     {
         GameObject mark = new GameObject("Mark" + ++marks);
@@ -139,22 +139,18 @@ public class DockTests
         Assert.Equal(0f, ViewY(s, kid), 2);
         Assert.True(s.Printed("[sound] CloseWindow"));
         Assert.Equal(Centred(4), Slots(s).OrderBy(x => x));
-        Assert.Equal(Centred(4).Last(), Slots(s)[System.Array.IndexOf(Offered(s), kid)]);
     }
 
     [Fact]
     public void AfterTheIntroductionAndEveryRoomChangeTheDockOffersTheChildrenNotInTheRoom()
     {
-        Session s = Playing().Run("tap DockButton", "wait 1");
-        Assert.Equal(Away(), Kids.Where(k => s.Shown(k + "Button") && ViewY(s, k) > -0.5f));
+        Session s = Playing();
+        Assert.Equal(Away(), Offered(s));
         for (int room = 1; room <= 3; room++)
         {
             s.Run("tap ArrowRight", "wait 1.5");
             Assert.Equal(Away(), Offered(s));
         }
-        Assert.Equal(Centred(5), Slots(s));
-        s.Run("tap ArrowLeft", "wait 1.5");
-        Assert.Equal(Centred(4), Slots(s));
     }
 
     [Fact]
@@ -179,17 +175,22 @@ public class DockTests
     }
 
     [Fact]
-    public void AScrolledRowIsPulledBackOnlyWhenItIsWiderThanTheScreen()
+    public void ButtonsSit07ApartCentredAReturningOneTakesTheLastSlotAndAScrolledRowIsPulledBackOnlyIfWiderThanTheScreen()
     {
         Session s = Playing("--portrait").Run("tap ArrowRight", "wait 1.5", "tap ArrowRight", "wait 1.5", "tap ArrowRight", "wait 1.5",
             "tap DockButton", "wait 1");
+        Assert.Equal(Centred(5), Slots(s));
         Transform row = s.Find("CharacterSelectionDock/BottomAnchor/Dock/CharactersGroup").transform;
         float halfWidth = s.Find("BottomRightAnchor").transform.localPosition.x;
         row.localPosition = new Vector3(-1f, 0f, 0f);
         DragButton(s, "Neil", 0f, 700f);
         s.Run("wait 0.5");
+        Assert.Equal(Centred(4), Slots(s));
         Assert.Equal(-1f, row.localPosition.x, 2);
+
         s.Run("drag Neil/TouchCollider CharacterDetector", "wait 0.5");
+        Assert.Equal(Centred(5).Last(), Slots(s)[0]);
+        Assert.Equal(Centred(5), Slots(s).OrderBy(x => x));
         Assert.Equal(-(6 * 0.35f - halfWidth), row.localPosition.x, 2);
     }
 }

@@ -17,6 +17,7 @@ public class KitchenScratch
         int before = g.Lines.Count;
         foreach (string cmd in (Environment.GetEnvironmentVariable("K7CMDS") ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries))
         {
+            try {
             if (cmd.StartsWith("?"))
             {
                 string[] w = cmd.Substring(1).Split(' ');
@@ -27,6 +28,7 @@ public class KitchenScratch
             else if (cmd.StartsWith("!"))
                 Host.Lines.Add("! " + cmd.Substring(1) + " active=" + g.Find(cmd.Substring(1)).activeInHierarchy + " pos=" + g.Find(cmd.Substring(1)).transform.position + " rot=" + g.Find(cmd.Substring(1)).transform.localEulerAngles+ " scale=" + g.Find(cmd.Substring(1)).transform.localScale);
             else { Host.Lines.Add("> " + cmd); g.Do(cmd); }
+            } catch (Exception e) { Host.Lines.Add("!! " + cmd + " " + e.Message); }
         }
         o.WriteLine(string.Join("\n", g.Lines.Skip(before).Where(l => !l.StartsWith("[sound] Music") && !l.StartsWith("[log]"))));
     }

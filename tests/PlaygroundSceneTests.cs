@@ -94,11 +94,10 @@ public class PlaygroundSceneTests
         float[] turns = new float[2];
         for (int ride = 0; ride < 2; ride++)
         {
-            Seat(game, kids[1], "Skate");
-            game.Run("wait 0.1");
+            game.Run("drag " + P(kids[1].TouchCollider) + " " + Seat(game, "Skate") + " 1", "wait 0.05");
             turns[ride] = Mathf.Sign(skate.velocity.x);
-            game.Run("wait 0.5");
-            Assert.NotEqual(turns[ride], Mathf.Sign(skate.velocity.x));
+            game.Run("wait 0.2");
+            Assert.Equal(-turns[ride], Mathf.Sign(skate.velocity.x));
             game.Run("drag " + Seat(game, "Skate") + " " + Floor, "wait 2");
         }
         Assert.Equal(new[] { -1f, 1f }, turns);

@@ -20,7 +20,7 @@ public class PlaygroundScratch
         int from = s.Lines.Count;
         foreach (string line in File.ReadAllLines("/tmp/pg/cmds.txt"))
         {
-            string c = line.Replace("$K1", k1).Replace("$K2", k2);
+            string c = line.Replace("$K1", k1).Replace("$K2", k2).Replace("$N1", room[0].name).Replace("$N2", room[1].name);
             if (c.StartsWith("ray "))
             {
                 GameObject go = s.Find(c.Substring(4)); var cp = Camera.main.transform.position; var r = new Ray(cp, (go.transform.position - cp).normalized); var hs = new RaycastHit[5]; int n = Physics.RaycastNonAlloc(r, hs, 15, 1 << 13);
@@ -32,6 +32,12 @@ public class PlaygroundScratch
                 string[] w = c.Split(' '); Input.Drag(s.Find(w[1]), s.Find(w[2]), 0.5f);
                 for (int i = 0; i < 38; i++) { Host.Step(); if (i % 2 == 0) s.Lines.Add(i + " " + (w.Length > 4 ? s.Find(w[4]).transform.position : s.Find(w[1]).transform.parent.position)); }
                 s.Lines.Add("held at " + s.Find(w[1]).transform.parent.position);
+                continue;
+            }
+            if (c.StartsWith("trace "))
+            {
+                string[] w = c.Split(' '); GameObject go = s.Find(w[2]);
+                for (int i = 0; i < int.Parse(w[1]); i++) { Host.Step(); s.Lines.Add("t" + i + " " + go.transform.position + " " + (w.Length > 3 ? Session.Format(SceneKit.Get(go.GetComponents<Component>().First(k => k.GetType().Name == w[3].Split('.')[0]), w[3].Split('.')[1])) : "")); }
                 continue;
             }
             if (c.StartsWith("@"))
