@@ -14,7 +14,7 @@ public static class DragScene
     static void Kitchen(GameObject room)
     {
         // The shelf (upper half) is made before its door: its Start stores the cups before the door's Start switches it off.
-        GameObject cupboard = Make("Cupboard", room, -3.5f, 0f, 1.4f);
+        GameObject cupboard = Make("Cupboard", room, -3.5f, 0f, 0.9f);
         Solid("CupboardTop", cupboard, new Vector3(0f, 1.55f, 0f), new Vector3(1f, 0.1f, 0.6f));
         ReceiverStorable shelf = Receiver<ReceiverStorable>("Shelf", cupboard, new Vector3(0f, 1.2f, -0.2f), new Vector3(1f, 0.8f, 1f), false,
             "DestinationsSmall", Places("SmallPlace", cupboard, 3, 0.85f), "DestinationsMedium", Places("MediumPlace", cupboard, 2, 0.85f),
@@ -27,7 +27,6 @@ public static class DragScene
         }
         GameObject hinge = Make("DoorPivot", cupboard, -0.5f, 0f, -0.35f);
         Add<SpriteRenderer>(Make("DoorView", hinge, 0.5f, 0.8f), "sprite", Sprite("CupboardDoor"));
-        Storable(Item("Pot", room, -3.6f, 0f, -2.2f, InteractableType.NONE, 0.4f, 0.3f), StorableSize.MEDIUM);
         Door door = Doorway(cupboard, hinge, new Vector3(0f, 0.8f, -0.4f), new Vector3(-0.9f, 0.8f, -0.8f), new Vector3(0.3f, 1f, 1f), new Vector2(1f, 1.6f), shelf.gameObject);
         Set(shelf, "InteractablesStoredOnStart", cups, "OwnerDoor", door);
 
@@ -51,16 +50,17 @@ public static class DragScene
         Receiver<RejectInteractable>("TableTop", table, new Vector3(0f, 0.4f, 0f), new Vector3(1.5f, 0.8f, 0.8f), true,
             "AllowedTypes", new[] { InteractableType.BOWL, InteractableType.GLASS, InteractableType.FRUIT },
             "RejectionMultiplier", new Vector3(2f, 0f, 0f), "RejectionForce", 300f);
+        Storable(Item("Pot", room, -3.6f, 0f, -2.2f, InteractableType.NONE, 0.4f, 0.3f), StorableSize.MEDIUM);
         Food(Item("Soup", room, -1.75f, 0.8f, -2f, InteractableType.BOWL, 0.4f, 0.25f), true, false);
         Food(Item("Milk", room, -1.3f, 0.8f, -2f, InteractableType.GLASS, 0.2f, 0.35f, true), true, true);
         Food(Item("Banana", room, -0.85f, 0.8f, -2f, InteractableType.FRUIT, 0.3f, 0.15f), true, false).gameObject.AddComponent<InteractableDisposable>();
         Food(Item("Broccoli", room, -0.25f, 0f, -2f, InteractableType.COOKING_INGREDIENT, 0.3f, 0.3f), false, false);
-        Interactable ladle = Item("Ladle", room, -0.4f, 0f, 1.5f, InteractableType.NONE, 0.15f, 0.5f);
+        Interactable ladle = Item("Ladle", room, -0.4f, 0f, 1f, InteractableType.NONE, 0.15f, 0.5f);
         Add<ChangeTransformOnDrag>(ladle.gameObject, "InteractableViewTransform", ladle.View.transform, "ScaleOnStartDrag", new Vector3(1.3f, 1.3f, 1.3f),
             "RotationOnStartDrag", new Vector3(0f, 0f, 30f));
 
         // The receiver reaches above the bin's body, where things are held over it.
-        Bin bin = Receiver<Bin>("Bin", room, new Vector3(-1.4f, 0.8f, 1.2f), new Vector3(1f, 1.6f, 0.8f), false,
+        Bin bin = Receiver<Bin>("Bin", room, new Vector3(-1.4f, 0.8f, 0.8f), new Vector3(1f, 1.6f, 0.8f), false,
             "BinTopRotationOpen", new Vector3(-70f, 0f, 0f), "BinTopPositionOpen", new Vector3(0f, 0.25f, 0.35f), "BinTopPositionClosed", new Vector3(0f, 0.1f, 0f));
         Make("BinTopView", bin.gameObject, 0f, 0.1f);
         Solid("BinBody", bin.gameObject, new Vector3(0f, -0.35f, 0f), new Vector3(0.7f, 0.9f, 0.7f));
@@ -85,7 +85,7 @@ public static class DragScene
             "WardrobeEyes", Make("WardrobeEyes", wardrobe, 0f, 2f, -0.45f).transform);
         Set(rail, "InteractablesStoredOnStart", new[] { stored }, "OwnerDoor", door);
 
-        GameObject chest = Make("Chest", room, -1.6f, 0f, 1.5f);
+        GameObject chest = Make("Chest", room, -1.6f, 0f, 1f);
         Solid("ChestBody", chest, new Vector3(0f, 0.4f, 0f), new Vector3(1.2f, 0.8f, 0.6f));
         GameObject drawer = Make("Drawer", chest, 0f, 0.6f, -0.3f);
         Add<SpriteRenderer>(drawer, "sprite", Sprite("Drawer"));

@@ -6,12 +6,13 @@ using static SceneKit;
 
 public static class KitchenScene
 {
-    // Glasses show the jug's water, the tap's water (alternative 1) or a juice (alternative n = a fruit's JuiceContent).
+    // A glass shows the jug's water, the tap's (alternative 1) or a juice (alternative n for a fruit of JuiceContent n, the
+    // blender's content n before that); no fruit has 1, so the blender's water is never shown.
     static readonly string[] Drinks = { "Water", "OrangeJuice", "AppleJuice" };
 
     // Three rows. What a pourer crosses on its way to a far target is full by then or does not answer it; no target
-    // stands just one row below what is brought to it (the finger, 6% of the screen under what it carries, would then
-    // barely move it).
+    // stands straight one row below what is brought to it (the finger, 6% of the screen under what it carries, would
+    // then barely move it).
     const float Front = -2f, Middle = -0.9f, Back = 0.3f;
 
     public static void Build(Transform rooms)

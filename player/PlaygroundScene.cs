@@ -124,10 +124,10 @@ public static class PlaygroundScene
         Add<BalloonDispenserDragAndDrop>(area, "BalloonDispenser", dispenser);
         Wire(dispenser);
 
-        GameObject roof = Make("Roof", view, -1.9f, 2.9f, -1f);
+        GameObject roof = Make("Roof", view, -1.9f, 2.9f, 0.3f);
         roof.tag = "Roof";
         Art("RoofView", roof);
-        Box(roof, Vector3.zero, new Vector3(2f, 0.2f, 2.4f), false);
+        Box(roof, Vector3.zero, new Vector3(2f, 0.2f, 3.4f), false);
     }
 
     // The robot starts stored on its shelf; the Animator's clip events reach RobotAnimator when AnimateRobot turns on and off.

@@ -229,7 +229,9 @@ public class Session
             Host.Print("[touch] nothing at " + path);
             return null;
         }
-        return go;
+        // A finger on a thing without a touch area of its own lands on the first one inside it (a child's TouchCollider).
+        Collider2D area = go.GetComponent<Collider2D>() == null && go.GetComponent<UnityEngine.UI.Graphic>() == null ? go.GetComponentInChildren<Collider2D>() : null;
+        return area != null ? area.gameObject : go;
     }
 
     // Steps frames until the finger has lifted.

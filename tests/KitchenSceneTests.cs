@@ -7,15 +7,23 @@ public class KitchenSceneTests
 {
     const string K = "Rooms/Kitchen/";
 
-    static Session Kitchen()
-    {
-        return Play.Game().Run("wait 2", "tap PlayButton", "wait 14", "tap ArrowRight", "wait 1", "tap ArrowRight", "wait 1");
-    }
+    static Session Kitchen() => Play.Game().Run("wait 2", "tap PlayButton", "wait 14", "tap ArrowRight", "wait 1", "tap ArrowRight", "wait 1");
 
-    static Session Drag(Session s, string what, string onto)
-    {
-        return s.Run("drag " + K + what + "/TouchCollider " + K + onto + " 1", "wait 0.5");
-    }
+    static Session Drag(Session s, string what, string onto) => s.Run("drag " + K + what + "/TouchCollider " + K + onto + " 1", "wait 0.5");
+
+    static Session Tap(Session s, string what) => s.Run("tap " + K + what, "wait 0.5");
+
+    static void AddIngredient(Session s) => s.Run("drag " + K + "IngredientStack/DragAndDropFromCluster " + K + "CookingPan/PanReceiver 1", "wait 0.5");
+
+    static bool Shown(Session s, string path) => s.Shown(K + path);
+
+    static T Get<T>(Session s, string path) where T : Component => s.Get<T>(K + path);
+
+    static bool Full(Session s, string eatable) => Get<InteractableEatable>(s, eatable).IsFull();
+
+    static int Servings(Session s) => (int)SceneKit.Get(Get<Jug>(s, "Jug"), "numServings");
+
+    static Character Kid(Session s) => s.Get<RoomController>("Rooms/Kitchen").RoomCharacters[0];
 
     // The largest turn (degrees) a view makes while the finger carries what over onto.
     static float MaxTurn(Session s, string what, string onto, string view)
@@ -32,33 +40,10 @@ public class KitchenSceneTests
         return (float)max;
     }
 
-    static bool Shown(Session s, string path)
-    {
-        return s.Shown(K + path);
-    }
-
-    static T Get<T>(Session s, string path) where T : Component
-    {
-        return s.Get<T>(K + path);
-    }
-
-    static int Servings(Session s)
-    {
-        return (int)SceneKit.Get(Get<Jug>(s, "Jug"), "numServings");
-    }
-
-    static void FillPan(Session s, int ingredients)
-    {
-        for (int i = 0; i < ingredients; i++)
-        {
-            s.Run("drag " + K + "IngredientStack/DragAndDropFromCluster " + K + "CookingPan/PanReceiver 1", "wait 0.5");
-        }
-    }
-
     [Fact]
     public void TheTapRunsWaterThatFillsGlassesCleansBowlsRefillsTheJugAndEmptiesAFullPan()
     {
-        Session s = Kitchen().Run("tap " + K + "KitchenTap/TouchDetector", "wait 1");
+        Session s = Tap(Kitchen(), "KitchenTap/TouchDetector");
         KitchenTap tap = Get<KitchenTap>(s, "KitchenTap");
         AudioSource running = s.Get<RoomController>("Rooms/Kitchen").RoomAudioSources.Find(a => a.clip.name == "OnWateringPlants");
         Assert.True(tap.IsRunningWater && Shown(s, "KitchenTap/Water") && tap.KitchenReceiver.enabled);
@@ -67,15 +52,14 @@ public class KitchenSceneTests
         Drag(s, "Glass1", "KitchenTap/KitchenTapReceiver");
         Assert.True(Shown(s, "Glass1/View/Water"));
         Drag(s, "Bowl1", "KitchenTap/KitchenTapReceiver");
-        Assert.False(Shown(s, "Bowl1/View/Food") || Get<InteractableEatable>(s, "Bowl1").IsFull());
+        Assert.False(Shown(s, "Bowl1/View/Food") || Full(s, "Bowl1"));
         Drag(Drag(s, "Jug", "Glass3"), "Jug", "KitchenTap/KitchenTapReceiver");
-        Assert.Equal(3, Servings(s));
-        Assert.True(s.Printed("[sound] JarRefill"));
-        FillPan(s, 1);
+        Assert.True(Servings(s) == 3 && s.Printed("[sound] JarRefill"));
+        AddIngredient(s);
         Drag(s, "CookingPan", "KitchenTap/KitchenTapReceiver");
         Assert.False(Get<CookingPan>(s, "CookingPan").IsFull || Shown(s, "CookingPan/View/PanContent"));
 
-        s.Run("tap " + K + "KitchenTap/TouchDetector", "wait 1");
+        Tap(s, "KitchenTap/TouchDetector");
         Assert.False(tap.IsRunningWater || Shown(s, "KitchenTap/Water") || tap.KitchenReceiver.enabled || running.isPlaying);
         Assert.DoesNotContain(running, s.Get<RoomController>("Rooms/Kitchen").RoomAudioSources);
     }
@@ -85,8 +69,7 @@ public class KitchenSceneTests
     {
         Session s = Kitchen();
         Assert.True(MaxTurn(s, "Jug", "Glass3", "Jug/View") > 80f);
-        Assert.True(Shown(s, "Glass3/View/Water"));
-        Assert.Equal(new Vector3(1f, 0.5f, 1f), s.Find(K + "Jug/View/JugContent").transform.localScale);
+        Assert.True(Shown(s, "Glass3/View/Water") && s.Find(K + "Jug/View/JugContent").transform.localScale == new Vector3(1f, 0.5f, 1f));
         Drag(Drag(s, "Jug", "Glass2"), "Jug", "Glass1");
         Assert.True(Shown(s, "Glass2/View/Water") && Shown(s, "Glass1/View/Water"));
         Assert.False(Shown(s, "Jug/View/JugContent") || Get<InteractableServing>(s, "Jug").HasContent);
@@ -96,13 +79,14 @@ public class KitchenSceneTests
     public void FruitInTheBlenderBecomesJuiceThatItPoursIntoAGlass()
     {
         Session s = Kitchen();
-        Vector3 start = s.Find(K + "Orange").transform.position;
+        Transform orange = s.Find(K + "Orange").transform, apple = s.Find(K + "Apple").transform;
+        Vector3 start = orange.position, appleStart = apple.position;
         Assert.True(MaxTurn(s, "Orange", "Blender/BlenderReceiver", "Blender/View/BlenderTopView") > 80f);
-        Assert.True(s.Printed("[sound] OnSuccess") && Shown(s, "Blender/View/BlenderOrangeJuice"));
-        Assert.Equal(start, s.Find(K + "Orange").transform.position);
+        Assert.True(s.Printed("[sound] OnSuccess") && Shown(s, "Blender/View/BlenderOrangeJuice") && orange.position == start);
 
+        // Full: the lid stays shut and the fruit is left where it was dropped.
         Assert.Equal(0f, MaxTurn(s, "Apple", "Blender/BlenderReceiver", "Blender/View/BlenderTopView"));
-        Assert.True(Shown(s, "Apple") && Shown(s, "Blender/View/BlenderOrangeJuice") && !Shown(s, "Blender/View/BlenderAppleJuice"));
+        Assert.True(apple.position != appleStart && Shown(s, "Blender/View/BlenderOrangeJuice") && !Shown(s, "Blender/View/BlenderAppleJuice"));
 
         Drag(s, "Blender", "Glass1");
         Assert.True(Shown(s, "Glass1/View/OrangeJuice"));
@@ -118,40 +102,38 @@ public class KitchenSceneTests
         foreach (float height in new[] { 0.6f, 0.8f, 1f })
         {
             success.Stop();
-            FillPan(s, 1);
+            AddIngredient(s);
             Assert.True(content.gameObject.activeInHierarchy && success.isPlaying);
             Assert.Equal(height, content.localScale.y, 3);
         }
         Assert.Equal(3, s.Find(K + "IngredientStack/ClusterGroup").transform.childCount);
         Drag(s, "CookingPan", "Bowl2");
-        Assert.True(Shown(s, "Bowl2/View/Food") && Get<InteractableEatable>(s, "Bowl2").IsFull());
+        Assert.True(Shown(s, "Bowl2/View/Food") && Full(s, "Bowl2"));
     }
 
     [Fact]
     public void APanInTheOvenShutsItLightsItAndRingsTwoSecondsLater()
     {
-        Session s = Kitchen().Run("tap " + K + "Oven/OvenDoor", "wait 0.5");
+        Session s = Tap(Kitchen(), "Oven/OvenDoor");
         Door door = Get<Door>(s, "Oven/OvenDoor");
         Drag(s, "CookingPan", "Oven/ReceiverStorable");
         Assert.True(Get<InteractableStorable>(s, "CookingPan").IsStored && Shown(s, "Oven/OvenLight"));
         Assert.False(door.GetIfDoorOpen() || s.Printed("[sound] OnOvenFinished"));
         s.Run("wait 1.6");
-        Assert.True(s.Printed("[sound] OnOvenFinished"));
-        Assert.False(Shown(s, "Oven/OvenLight"));
+        Assert.True(s.Printed("[sound] OnOvenFinished") && !Shown(s, "Oven/OvenLight"));
 
         // Opened before the two seconds are up: no alarm, the light stays on.
-        s.Run("tap " + K + "Oven/OvenDoor", "wait 0.5");
+        Tap(s, "Oven/OvenDoor");
         Drag(s, "CookingPan", "Glass1");
         Drag(s, "CookingPan", "Oven/ReceiverStorable");
-        s.Run("tap " + K + "Oven/OvenDoor", "wait 2");
+        Tap(s, "Oven/OvenDoor").Run("wait 1.5");
         Assert.True(Shown(s, "Oven/OvenLight"));
         Assert.Single(s.Lines.FindAll(line => line == "[sound] OnOvenFinished"));
 
         // Something else stored there leaves it dark.
         Drag(s, "CookingPan", "Glass1");
         Drag(s, "Glass2", "Oven/ReceiverStorable");
-        Assert.True(Get<InteractableStorable>(s, "Glass2").IsStored && door.GetIfDoorOpen());
-        Assert.False(Shown(s, "Oven/OvenLight"));
+        Assert.True(Get<InteractableStorable>(s, "Glass2").IsStored && door.GetIfDoorOpen() && !Shown(s, "Oven/OvenLight"));
     }
 
     [Fact]
@@ -169,7 +151,7 @@ public class KitchenSceneTests
 
         Drag(s, "Plate/View/Apple", "Glass1");
         Assert.Equal(K + "Apple", Session.PathOf(apple));
-        Character kid = s.Get<RoomController>("Rooms/Kitchen").RoomCharacters[0];
+        Character kid = Kid(s);
         InteractableWearable held = Get<InteractableWearable>(s, "Plate");
         Drag(s, "Plate", kid.name + "/LeftArmReceiver");
         Assert.True(held.IsWeared && held == kid.LeftHandInteractable);
@@ -183,31 +165,31 @@ public class KitchenSceneTests
         Session s = Kitchen();
         Drag(s, "Jug", "Bowl2");
         Drag(s, "Blender", "Glass1");
-        Assert.False(Get<InteractableEatable>(s, "Bowl2").IsFull() || Get<InteractableEatable>(s, "Glass1").IsFull());
+        Assert.False(Full(s, "Bowl2") || Full(s, "Glass1"));
         Drag(Drag(s, "Jug", "Glass3"), "Jug", "Glass3");
         Assert.Equal(2, Servings(s));
         Get<InteractableServing>(s, "Jug").IsBusy = true;
         Drag(s, "Jug", "Glass2");
-        Assert.False(Get<InteractableEatable>(s, "Glass2").IsFull());
+        Assert.False(Full(s, "Glass2"));
 
-        s.Run("tap " + K + "Oven/OvenDoor", "wait 0.5");
+        Tap(s, "Oven/OvenDoor");
         Drag(s, "Glass2", "Oven/ReceiverStorable");
-        s.Run("tap " + K + "Oven/OvenDoor", "wait 0.5");
+        Tap(s, "Oven/OvenDoor");
         Drag(s, "Jug", "Glass2");
-        Assert.False(Get<InteractableEatable>(s, "Glass2").IsFull());
-        s.Run("tap " + K + "Oven/OvenDoor", "wait 0.5");
+        Assert.False(Full(s, "Glass2"));
+        Tap(s, "Oven/OvenDoor");
         Get<ReceiverStorable>(s, "Oven/ReceiverStorable").IsCovered = true;
         Drag(s, "Jug", "Glass2");
-        Assert.False(Get<InteractableEatable>(s, "Glass2").IsFull());
+        Assert.False(Full(s, "Glass2"));
         Get<ReceiverStorable>(s, "Oven/ReceiverStorable").IsCovered = false;
         Drag(s, "Jug", "Glass2");
-        Assert.True(Get<InteractableEatable>(s, "Glass2").IsFull());
+        Assert.True(Full(s, "Glass2"));
     }
 
     [Fact]
     public void TheJugCountsThreeServingsPoursNothingEmptyAndRefillsOnlyWhenNotFull()
     {
-        Session s = Kitchen().Run("tap " + K + "KitchenTap/TouchDetector", "wait 0.5");
+        Session s = Tap(Kitchen(), "KitchenTap/TouchDetector");
         Drag(s, "Jug", "KitchenTap/KitchenTapReceiver");
         Assert.Equal(3, Servings(s));
         Assert.False(s.Printed("[sound] JarRefill"));
@@ -216,17 +198,17 @@ public class KitchenSceneTests
             Drag(s, "Jug", glass);
         }
         Assert.Equal(0, Servings(s));
-        Character kid = s.Get<RoomController>("Rooms/Kitchen").RoomCharacters[0];
+        Character kid = Kid(s);
         s.Run("drag " + K + "Glass1/TouchCollider " + K + kid.name + "/HeadReceiver 3", "wait 0.5");
-        Assert.False(Get<InteractableEatable>(s, "Glass1").IsFull());
+        Assert.False(Full(s, "Glass1"));
         Drag(s, "Jug", "Glass1");
-        Assert.False(Get<InteractableEatable>(s, "Glass1").IsFull());
+        Assert.False(Full(s, "Glass1"));
 
         Drag(s, "Jug", "KitchenTap/KitchenTapReceiver");
         Assert.True(s.Printed("[sound] JarRefill") && Get<InteractableServing>(s, "Jug").HasContent);
         Assert.Equal(Vector3.one, s.Find(K + "Jug/View/JugContent").transform.localScale);
         Drag(s, "Jug", "Glass1");
-        Assert.True(Get<InteractableEatable>(s, "Glass1").IsFull());
+        Assert.True(Full(s, "Glass1"));
         Assert.Equal(2, Servings(s));
     }
 

@@ -10,7 +10,6 @@ public class PlaygroundSceneTests
     static Session Playground(out Interactable[] kids)
     {
         Session game = Play.Game().Run("wait 2", "tap PlayButton", "wait 14", "tap ArrowRight", "wait 1");
-        if (System.Environment.GetEnvironmentVariable("PG_CAM") != null) { Camera.main.transform.localPosition = new Vector3(9.5f, 0f, 0f); Camera.main.transform.localRotation = Quaternion.Euler(25f, 0f, 0f); } // TEMP
         kids = SceneController.instance.GetRoom(1).RoomCharacters.Select(c => c.GetComponent<Interactable>()).ToArray();
         return game;
     }
@@ -92,13 +91,14 @@ public class PlaygroundSceneTests
 
         Rigidbody skate = game.Get<Rigidbody>("Skate");
         float[] turns = new float[2];
+        game.Run("drag " + Seat(game, "Swing") + " " + Floor + " 1.5", "wait 1");
         for (int ride = 0; ride < 2; ride++)
         {
             game.Run("drag " + P(kids[1].TouchCollider) + " " + Seat(game, "Skate") + " 1", "wait 0.05");
             turns[ride] = Mathf.Sign(skate.velocity.x);
             game.Run("wait 0.2");
             Assert.Equal(-turns[ride], Mathf.Sign(skate.velocity.x));
-            game.Run("drag " + Seat(game, "Skate") + " " + Floor, "wait 2");
+            game.Run("drag " + Seat(game, "Skate") + " " + Floor + " 1.5", "wait 2");
         }
         Assert.Equal(new[] { -1f, 1f }, turns);
 
@@ -140,7 +140,7 @@ public class PlaygroundSceneTests
     {
         Session game = Playground(out _);
         Interactable robot = game.Get<Interactable>("Robot");
-        game.Run("drag Robot/TouchCollider " + Floor, "wait 0.5");
+        game.Run("drag Robot/TouchCollider " + Floor, "wait 1");
         Vector3 rest = robot.transform.position;
         Assert.True(game.Printed("[sound] OnRobotEnabled"));
         Assert.True(robot.GetBusy() && robot.Rigidbody.isKinematic);
