@@ -34,8 +34,9 @@ public static class PlaygroundScene
 
     // A ride: a layer-13 drop receiver box on root with CaptureCharacter and its events component T, the anchor the child
     // sits on, and the TouchDetector over the seated child (it moves with the anchor) that takes the child back or is tapped.
-    static T Ride<T>(GameObject root, GameObject anchor, Vector3 size, bool solid, string pose, bool smile, bool mouth,
-        Vector3 face, Transform rotationAnchor = null) where T : MonoBehaviour
+    // The rides stand side by side at the back, so that no drop receiver hides another from the camera.
+    static void Ride<T>(GameObject root, GameObject anchor, Vector3 size, bool solid, string pose, bool smile, bool mouth,
+        Transform rotationAnchor = null) where T : MonoBehaviour
     {
         root.layer = 13;
         Box(root, new Vector3(0f, size.y / 2f, 0f), size, !solid);
@@ -43,11 +44,9 @@ public static class PlaygroundScene
         BoxCollider2D area = Add<BoxCollider2D>(detector, "size", new Vector2(0.9f, 1.4f));
         CaptureCharacter capture = Add<CaptureCharacter>(root, "CharacterAnimationWhenCaptured", pose, "CharacterEyesNormalVisible", !smile,
             "CharacterEyesSmileVisible", smile, "CharacterMouthVisible", mouth, "TouchDetector", area,
-            "ParentAnchorWhenCaptured", anchor.transform, "CharacterLocalRotationWhenCaptured", face, "RotationAnchor", rotationAnchor);
+            "ParentAnchorWhenCaptured", anchor.transform, "RotationAnchor", rotationAnchor);
         Add<CaptureCharacterTouch>(detector, "CaptureCharacter", capture);
-        T events = root.AddComponent<T>();
-        Wire(events);
-        return events;
+        Wire(root.AddComponent<T>());
     }
 
     static void Swing(GameObject view)
@@ -57,7 +56,7 @@ public static class PlaygroundScene
         GameObject seat = Make("SwingSeat", root, 0f, 2.2f, 0f);
         Art("SwingSeatView", seat, 0f, -1.7f, 0f);
         GameObject anchor = Make("ParentAnchorWhenCaptured", seat, 0f, -1.65f, 0f);
-        Ride<Swing>(root, anchor, new Vector3(0.9f, 1.4f, 1f), false, "SitDown", false, false, Vector3.zero);
+        Ride<Swing>(root, anchor, new Vector3(0.9f, 1.4f, 1f), false, "SitDown", false, false);
     }
 
     static void Rocker(GameObject view)
@@ -68,7 +67,7 @@ public static class PlaygroundScene
         Art("RockerGiraffe", rocker);
         Art("RockerZebra", rocker);
         GameObject anchor = Make("ParentAnchorWhenCaptured", rocker, 0f, 0.5f, 0f);
-        Ride<Rocker>(root, anchor, new Vector3(1f, 1.2f, 1f), false, "SitDown", true, true, Vector3.zero, rocker.transform);
+        Ride<Rocker>(root, anchor, new Vector3(1f, 1.2f, 1f), false, "SitDown", true, true, rocker.transform);
     }
 
     // The skate rolls on its wheels between two low walls; its body box is the drop receiver.
@@ -78,7 +77,7 @@ public static class PlaygroundScene
         Add<Rigidbody>(root);
         Art("SkateView", root);
         GameObject anchor = Make("ParentAnchorWhenCaptured", root, 0f, 0.31f, 0f);
-        Ride<Skate>(root, anchor, new Vector3(0.9f, 0.3f, 0.6f), true, "Idle", false, true, Vector3.zero);
+        Ride<Skate>(root, anchor, new Vector3(0.9f, 0.3f, 0.6f), true, "Idle", false, true);
         root.GetComponent<BoxCollider>().material = new PhysicMaterial("SkateWheels") { dynamicFriction = 0.1f };
         foreach (float x in new[] { -1.15f, 1.15f })
         {
@@ -103,7 +102,7 @@ public static class PlaygroundScene
         Art("WagonView", wagon);
         Add<PathMagicAnimator>(wagon, "waypoints", track, "velocity", 1.5f, "distance", 0.4f);
         GameObject anchor = Make("ParentAnchorWhenCaptured", engine, 0f, 0.4f, 0f);
-        Ride<Train>(root, anchor, new Vector3(2.6f, 0.8f, 1.2f), false, "SitDown", true, true, Vector3.zero);
+        Ride<Train>(root, anchor, new Vector3(2.6f, 0.8f, 1.2f), false, "SitDown", true, true);
     }
 
     // Seven balloons parked in the dispenser (the top one shown), its drag area, and the roof they pop against.
@@ -131,6 +130,7 @@ public static class PlaygroundScene
     }
 
     // The robot starts stored on its shelf; the Animator's clip events reach RobotAnimator when AnimateRobot turns on and off.
+    // Its view faces the camera, so it walks off away from it (against RobotView.forward).
     static void Robot(GameObject view)
     {
         GameObject shelf = Make("RobotShelf", view, 3.85f, 0f, 1.3f);

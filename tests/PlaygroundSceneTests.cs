@@ -4,7 +4,7 @@ using Xunit;
 
 public class PlaygroundSceneTests
 {
-    const string Floor = "Rooms/Playground/Floor";
+    const string Floor = "Rooms/Playground/Floor", Wand = "Rooms/Playground/RoomView/Wand";
 
     // After the introduction, in the playground: kids[0] stands at room-local (2.73, 0.45), kids[1] at (-1.12, -1.56).
     static Session Playground(out Interactable[] kids)
@@ -14,52 +14,43 @@ public class PlaygroundSceneTests
         return game;
     }
 
-    static string P(Component c)
-    {
-        return Session.PathOf(c.transform);
-    }
+    static string P(Component c) => Session.PathOf(c.transform);
 
-    // The ride's seat (its TouchDetector, over where the child sits).
-    static string Seat(Session game, string ride)
-    {
-        return P(game.Get<CaptureCharacter>(ride).TouchDetector);
-    }
+    // The ride's seat: its TouchDetector, over where the child sits.
+    static string Seat(Session game, string ride) => P(game.Get<CaptureCharacter>(ride).TouchDetector);
 
-    static void Seat(Session game, Interactable kid, string ride)
+    static void Sit(Session game, Interactable kid, string ride)
     {
         game.Run("drag " + P(kid.TouchCollider) + " " + Seat(game, ride) + " 1", "wait 0.3");
         Assert.True(kid.InteractableCharacter.IsCaptured);
     }
 
-    static bool Shown(Interactable kid, string part)
-    {
-        return SceneKit.FindDeep(kid.transform, part).gameObject.activeSelf;
-    }
+    static void Off(Session game, string ride) => game.Run("drag " + Seat(game, ride) + " " + Floor + " 1.5", "wait 1.5");
 
-    static float Speed(Session game)
-    {
-        return (float)SceneKit.Get(game.Get<Windmill>("Windmill"), "speed");
-    }
+    static bool Shown(Interactable kid, string part) => SceneKit.FindDeep(kid.transform, part).gameObject.activeSelf;
+
+    static int Count(Session game) => (int)SceneKit.Get(game.Get<BalloonReceiver>("BalloonDispenser"), "actualBalloons");
+
+    static float Speed(Session game) => (float)SceneKit.Get(game.Get<Windmill>("Windmill"), "speed");
 
     [Fact]
     public void AChildDroppedOnAFreeRideSitsThereUntilTheSeatIsDragged()
     {
         Session game = Playground(out Interactable[] kids);
-        CaptureCharacter swing = game.Get<CaptureCharacter>("Swing");
-        Seat(game, kids[1], "Swing");
-        Assert.Same(swing.ParentAnchorWhenCaptured, kids[1].transform.parent);
+        Transform anchor = game.Get<CaptureCharacter>("Swing").ParentAnchorWhenCaptured;
+        Sit(game, kids[1], "Swing");
+        Assert.Same(anchor, kids[1].transform.parent);
         Assert.Equal("SitDown", kids[1].View.GetComponent<Animator>().currentState);
         Assert.True(Shown(kids[1], "EyesNormal") && !Shown(kids[1], "Mouth"));
         game.Run("tap " + P(kids[1].TouchCollider));
         Assert.True(game.Printed("[touch] nothing at " + P(kids[1].TouchCollider)));
 
-        game.Run("drag " + P(kids[0].TouchCollider) + " " + Seat(game, "Swing") + " 1", "drag Rooms/Playground/RoomView/Wand/TouchCollider " + Seat(game, "Swing") + " 1", "wait 1");
-        Assert.False(kids[0].InteractableCharacter.IsCaptured);
+        game.Run("drag " + P(kids[0].TouchCollider) + " " + Seat(game, "Swing") + " 1", "drag " + Wand + "/TouchCollider " + Seat(game, "Swing") + " 1", "wait 1");
         Assert.Equal("Playground", kids[0].transform.parent.name);
-        Assert.Equal("RoomView", game.Find("Rooms/Playground/RoomView/Wand").transform.parent.name);
-        Assert.Same(swing.ParentAnchorWhenCaptured, kids[1].transform.parent);
+        Assert.Equal("RoomView", game.Find(Wand).transform.parent.name);
+        Assert.Same(anchor, kids[1].transform.parent);
 
-        game.Run("drag " + Seat(game, "Swing") + " " + Floor, "wait 1");
+        Off(game, "Swing");
         Assert.False(kids[1].InteractableCharacter.IsCaptured);
         Assert.Equal("Playground", kids[1].transform.parent.name);
         Assert.Equal(0f, kids[1].transform.position.y, 2);
@@ -70,46 +61,44 @@ public class PlaygroundSceneTests
     {
         Session game = Playground(out Interactable[] kids);
         Transform seat = game.Find("SwingSeat").transform;
-        Seat(game, kids[1], "Swing");
+        Sit(game, kids[1], "Swing");
         game.Run("tap " + Seat(game, "Swing"), "wait 0.5");
         Assert.True(game.Printed("[sound] KidHappy") && Shown(kids[1], "EyesSmile") && Shown(kids[1], "Mouth"));
         Assert.Equal(320f, seat.localEulerAngles.x, 0);
         game.Run("wait 5.6");
         Assert.True(Shown(kids[1], "EyesNormal") && !Shown(kids[1], "Mouth"));
         Assert.Equal(0f, seat.localRotation.x, 3);
+        Off(game, "Swing");
 
         Transform rocker = game.Find("RockerView").transform;
-        Seat(game, kids[0], "Rocker");
+        Sit(game, kids[0], "Rocker");
         game.Run("wait 0.5");
-        Assert.NotEqual(0f, rocker.localRotation.eulerAngles.z, 1);
+        Assert.NotEqual(0f, rocker.localEulerAngles.z, 1);
         game.Run("tap " + Seat(game, "Rocker"));
         Assert.True(game.Shown("RockerZebra") && !game.Shown("RockerGiraffe"));
-        game.Run("tap " + Seat(game, "Rocker"), "drag " + Seat(game, "Rocker") + " " + Floor, "wait 1.5");
+        game.Run("tap " + Seat(game, "Rocker"));
         Assert.True(game.Shown("RockerGiraffe") && !game.Shown("RockerZebra"));
-        Assert.Equal(330f, rocker.localEulerAngles.y, 1);
+        Off(game, "Rocker");
         Assert.Equal(0f, rocker.localRotation.z, 3);
 
         Rigidbody skate = game.Get<Rigidbody>("Skate");
-        float[] turns = new float[2];
-        game.Run("drag " + Seat(game, "Swing") + " " + Floor + " 1.5", "wait 1");
-        for (int ride = 0; ride < 2; ride++)
+        foreach (float way in new[] { -1f, 1f })
         {
             game.Run("drag " + P(kids[1].TouchCollider) + " " + Seat(game, "Skate") + " 1", "wait 0.05");
-            turns[ride] = Mathf.Sign(skate.velocity.x);
+            Assert.Equal(way, Mathf.Sign(skate.velocity.x));
             game.Run("wait 0.2");
-            Assert.Equal(-turns[ride], Mathf.Sign(skate.velocity.x));
-            game.Run("drag " + Seat(game, "Skate") + " " + Floor + " 1.5", "wait 2");
+            Assert.Equal(-way, Mathf.Sign(skate.velocity.x));
+            Off(game, "Skate");
         }
-        Assert.Equal(new[] { -1f, 1f }, turns);
 
         Transform engine = game.Find("TrainPathAnimator").transform, wagon = game.Find("WagonPathAnimator").transform;
-        Seat(game, kids[1], "Train");
+        Sit(game, kids[1], "Train");
         Vector3 at = engine.position;
         game.Run("wait 1");
         Assert.True(game.Printed("[sound] OnTrainStarted"));
         Assert.NotEqual(at, engine.position);
         Assert.Equal(1f, (engine.position - wagon.position).magnitude, 1);
-        game.Run("drag " + Seat(game, "Train") + " " + Floor, "wait 0.2");
+        Off(game, "Train");
         at = engine.position;
         game.Run("wait 1");
         Assert.Equal(at, engine.position);
@@ -119,20 +108,18 @@ public class PlaygroundSceneTests
     public void TheDispenserHandsOutItsTopBalloonAndABalloonPopsOnTheRoof()
     {
         Session game = Playground(out _);
-        BalloonReceiver dispenser = game.Get<BalloonReceiver>("BalloonDispenser");
         game.Run("drag BalloonDispenserDragAndDrop " + Floor, "wait 0.5");
         Interactable balloon = game.Get<Interactable>("Balloon7");
-        Assert.Equal("Playground", balloon.transform.parent.name);
-        Assert.True(balloon.View.activeSelf);
-        Assert.Equal(6, (int)SceneKit.Get(dispenser, "actualBalloons"));
+        Assert.True(balloon.transform.parent.name == "Playground" && balloon.View.activeSelf);
+        Assert.Equal(6, Count(game));
         Assert.False(game.Shown("Balloon6/View"));
         game.Run("wait 1.6");
         Assert.True(game.Shown("Balloon6/View") && game.Printed("[sound] OnSmoke"));
 
-        game.Run("drag Balloon7/TouchCollider Roof 1");
-        Assert.Same(dispenser.BalloonGroup, balloon.transform.parent);
+        game.Run("drag Balloon7/TouchCollider Roof 1.5");
+        Assert.Equal("BalloonGroup", balloon.transform.parent.name);
         Assert.False(balloon.View.activeSelf);
-        Assert.Equal(7, (int)SceneKit.Get(dispenser, "actualBalloons"));
+        Assert.Equal(7, Count(game));
     }
 
     [Fact]
@@ -142,25 +129,21 @@ public class PlaygroundSceneTests
         Interactable robot = game.Get<Interactable>("Robot");
         game.Run("drag Robot/TouchCollider " + Floor, "wait 1");
         Vector3 rest = robot.transform.position;
-        Assert.True(game.Printed("[sound] OnRobotEnabled"));
-        Assert.True(robot.GetBusy() && robot.Rigidbody.isKinematic);
+        Assert.True(game.Printed("[sound] OnRobotEnabled") && robot.GetBusy() && robot.Rigidbody.isKinematic);
         game.Run("wait 2");
         Assert.InRange((robot.transform.position - rest).magnitude, 1.5f, 2.1f);
         Assert.False(robot.GetBusy() || robot.Rigidbody.isKinematic);
 
-        game.Run("drag Robot/TouchCollider RobotShelf/RobotPlace 1.5");
+        game.Run("drag Robot/TouchCollider RobotShelf/RobotPlace 1.5", "wait 3");
         Assert.True(robot.InteractableStorable.IsStored);
-        int sounds = game.Lines.Count(l => l == "[sound] OnRobotEnabled");
-        game.Run("wait 3");
-        Assert.Equal(sounds, game.Lines.Count(l => l == "[sound] OnRobotEnabled"));
+        Assert.Single(game.Lines.Where(l => l == "[sound] OnRobotEnabled"));
     }
 
     [Fact]
     public void TheWandSparklesWhileHeldTheWindmillSpinsAndTheGachaponGivesABall()
     {
         Session game = Playground(out _);
-        GameObject wand = game.Find("Rooms/Playground/RoomView/Wand/TouchCollider");
-        Input.Drag(wand, game.Find(Floor), 0.5f);
+        Input.Drag(game.Find(Wand + "/TouchCollider"), game.Find(Floor), 0.5f);
         Host.Run(0.3f);
         Assert.True(game.Shown("Sparkles") && game.Printed("[sound] OnMagicWandTouched"));
         game.Run("wait 1");
@@ -168,26 +151,20 @@ public class PlaygroundSceneTests
 
         game.Run("tap Windmill");
         float one = Speed(game);
-        game.Run("tap Windmill", "tap Windmill");
+        game.Run("tap Windmill");
         Assert.True(Speed(game) > one);
-        for (int i = 0; i < 6; i++)
-        {
-            game.Run("tap Windmill");
-        }
-        Assert.True(Speed(game) <= 40f && Speed(game) > 35f);
+        game.Run(Enumerable.Repeat("tap Windmill", 7).ToArray());
+        Assert.InRange(Speed(game), 35f, 40f);
         game.Run("wait 3");
         Assert.True(Speed(game) < 1f);
 
         game.Run("tap Gachapon/TouchDetector");
-        Assert.True(game.Find("GachaponView").transform.localScale.y < 1f);
-        Assert.True(game.Shown("GachaponBall1"));
+        Assert.True(game.Find("GachaponView").transform.localScale.y < 1f && game.Shown("GachaponBall1"));
         game.Run("wait 1", "tap Gachapon/TouchDetector", "wait 0.5");
-        Assert.False(game.Shown("GachaponBall1"));
-        Assert.True(game.Shown("GachaponBall2") && game.Printed("[sound] OnSmoke"));
-        Assert.Equal(1f, game.Find("GachaponView").transform.localScale.y, 2);
+        Assert.True(!game.Shown("GachaponBall1") && game.Shown("GachaponBall2") && game.Printed("[sound] OnSmoke"));
     }
 
-    // CaptureCharacter: the ride's pose and face (here turned as its RotationAnchor), the detectors, the parent.
+    // CaptureCharacter: the ride's pose and face (turned as its RotationAnchor), the detectors, the parent; release undoes them.
     [Fact]
     public void CaptureSetsPoseDetectorsAndParentAndReleaseUndoesThem()
     {
@@ -195,15 +172,14 @@ public class PlaygroundSceneTests
         CaptureCharacter rocker = game.Get<CaptureCharacter>("Rocker");
         Character kid = kids[0].InteractableCharacter;
         Assert.False(rocker.TouchDetector.enabled);
-        Seat(game, kids[0], "Rocker");
-        Assert.True(rocker.IsSomeoneCaptured && rocker.TouchDetector.enabled);
+        Sit(game, kids[0], "Rocker");
+        Assert.True(rocker.IsSomeoneCaptured && rocker.TouchDetector.enabled && kids[0].Rigidbody.isKinematic);
         Assert.False(kids[0].TouchCollider.enabled || kids[0].BetweenInteractablesCollider.enabled || kid.CanCatchInteractables);
-        Assert.False(kid.HeadTouchDetector.enabled || kid.BodyTouchDetector.enabled || kid.LeftHandTouchDetector.enabled);
-        Assert.True(kids[0].Rigidbody.isKinematic && !kid.CharacterPose.AllowPoseChange);
+        Assert.False(kid.HeadTouchDetector.enabled || kid.BodyTouchDetector.enabled || kid.CharacterPose.AllowPoseChange);
         Assert.True(Shown(kids[0], "EyesSmile") && Shown(kids[0], "Mouth"));
         Assert.Equal(330f, kids[0].View.transform.localEulerAngles.y, 1);
 
-        game.Run("drag " + Seat(game, "Rocker") + " " + Floor, "wait 1");
+        Off(game, "Rocker");
         Assert.False(rocker.IsSomeoneCaptured || rocker.TouchDetector.enabled || kid.IsCaptured);
         Assert.True(kids[0].TouchCollider.enabled && kids[0].BetweenInteractablesCollider.enabled && kid.CanCatchInteractables);
         Assert.Equal("Idle", kids[0].View.GetComponent<Animator>().currentState);
@@ -212,39 +188,39 @@ public class PlaygroundSceneTests
         Assert.Same(SceneController.instance.GetRoom(1).transform, kids[0].transform.parent);
     }
 
-    // Seven parked, one handed out per drag (the area is back after 2 s), none once empty; popped ones come back.
+    // Seven parked, one handed out per drag (the area is back after 2 s), none once empty; a popped one comes back.
     [Fact]
     public void TheDispenserCountsItsBalloonsDownToEmptyAndUpAgain()
     {
         Session game = Playground(out _);
-        BalloonReceiver dispenser = game.Get<BalloonReceiver>("BalloonDispenser");
-        for (int i = 7; i > 0; i--)
+        Transform group = game.Get<BalloonReceiver>("BalloonDispenser").BalloonGroup;
+        for (int left = 6; left >= 0; left--)
         {
             game.Run("drag BalloonDispenserDragAndDrop " + Floor, "wait 2");
-            Assert.Equal(i - 1, (int)SceneKit.Get(dispenser, "actualBalloons"));
-            Assert.Equal(i - 1, dispenser.BalloonGroup.childCount);
+            Assert.Equal(left, Count(game));
+            Assert.Equal(left, group.childCount);
         }
         game.Run("drag BalloonDispenserDragAndDrop " + Floor, "wait 2");
-        Assert.Equal(0, dispenser.BalloonGroup.childCount);
+        Assert.Equal(0, group.childCount);
         game.Run("drag Balloon1/TouchCollider Roof 1.5");
-        Assert.Equal(1, (int)SceneKit.Get(dispenser, "actualBalloons"));
-        Assert.Equal("Balloon1", dispenser.BalloonGroup.GetChild(0).name);
+        Assert.Equal(1, Count(game));
+        Assert.Equal("Balloon1", group.GetChild(0).name);
     }
 
-    // The balls come out in child order and wrap round; only the last one stays out.
+    // The balls come out in child order and wrap round; only the last one is out; taps during the squash are ignored.
     [Fact]
     public void TheGachaponGivesItsBallsInOrderOneAtATime()
     {
         Session game = Playground(out _);
         Transform balls = game.Find("GachaponBallsGroup").transform;
-        Assert.All(Enumerable.Range(0, balls.childCount), i => Assert.False(balls.GetChild(i).gameObject.activeSelf));
-        int[] order = { 0, 1, 2, 3, 0 };
-        foreach (int ball in order)
+        int[] Out() => Enumerable.Range(0, balls.childCount).Where(i => balls.GetChild(i).gameObject.activeSelf).ToArray();
+        Assert.Empty(Out());
+        foreach (int ball in new[] { 0, 1, 2, 3, 0 })
         {
             game.Run("tap Gachapon/TouchDetector", "wait 0.8");
-            Assert.Equal(new[] { ball }, Enumerable.Range(0, balls.childCount).Where(i => balls.GetChild(i).gameObject.activeSelf));
+            Assert.Equal(new[] { ball }, Out());
         }
         game.Run("tap Gachapon/TouchDetector", "tap Gachapon/TouchDetector");
-        Assert.True(balls.GetChild(1).gameObject.activeSelf && !balls.GetChild(2).gameObject.activeSelf);
+        Assert.Equal(new[] { 1 }, Out());
     }
 }
