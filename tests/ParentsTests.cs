@@ -199,12 +199,13 @@ public class ParentsTests
     {
         string prefs = Prefs();
         Session game = Play.Game("--prefs", prefs).Run("wait 3", "tap BuyFullVersionButton", "wait 0.5", "tap PositiveButton", "wait 0.5");
-        Assert.NotEmpty(Host.AllComponents<DestroyInFullVersion>());
         Selling(() => Pass(game));
         Assert.Equal("Thank you for your purchase!", Info(game));
         Assert.False(game.Shown("BuyFullVersionButton"));
         Assert.Equal("daycare-full-version", PlayerPrefs.GetString("Bundle"));
-        Play.Game("--prefs", prefs).Run("wait 1");
+        Session next = Play.Game("--prefs", prefs);
+        new GameObject("Offer").AddComponent<DestroyInFullVersion>();
+        next.Run("wait 1");
         Assert.True(GameManager.instance.appDefinition.isFullVersion);
         Assert.Empty(Host.AllComponents<DestroyInFullVersion>());
     }
