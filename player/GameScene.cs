@@ -97,6 +97,8 @@ public static class GameScene
 
         GameTitleController title = BuildGameUI(game);
         BuildArrows(cam, scene);
+        BuildFullVersionOffer(roomList[7].RoomView.gameObject);
+        Add<DestroyInFullVersion>(Make("FullVersionLock", roomList[7].gameObject, 0f, 0f, 0.5f));
 
         MeshRenderer[] curtainsGlow = new MeshRenderer[3];
         for (int i = 0; i < 3; i++)
@@ -202,6 +204,23 @@ public static class GameScene
             "ButtonPlayTransform", playGroup, "ButtonPlayImage", play.GetComponent<Image>());
         Set(manager, "topIntroBar", top.transform, "bottomIntroBar", bottom.transform, "gameTitleGroup", titleGroup, "buyFullVersionButton", buy.gameObject);
         return title;
+    }
+
+    // Room 7's offer of the full version: its sign shows the background (the game pauses), whose buy button goes
+    // through the gate to the store and whose tap hides it again. Gone in the full version.
+    static void BuildFullVersionOffer(GameObject view)
+    {
+        RectTransform offer = UI("FullVersionOffer", view, 0f, 0f, Screen.width, Screen.height);
+        offer.gameObject.AddComponent<Canvas>();
+        offer.gameObject.AddComponent<DestroyInFullVersion>();
+        BuyFullVersionController controller = offer.gameObject.AddComponent<BuyFullVersionController>();
+        LabelledButton("OfferSign", offer.gameObject, "Full version", controller.ShowBuyFullVersionBackground, 0f, 200f);
+        Image particle = Image("ParticleImage", offer.gameObject, 0f, 200f, 300f, 300f);
+        Button background = Button("Background", offer.gameObject, controller.HideBuyFullVersionBackground, 0f, 0f, Screen.width, Screen.height);
+        background.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+        LabelledButton("BuyButton", background.gameObject, "Buy", controller.OnBuyFullVersionTap, 0f, -200f);
+        background.gameObject.SetActive(false);
+        Set(controller, "Background", background.GetComponent<Image>(), "ParticleImage", particle, "ParticleTransform", particle.rectTransform);
     }
 
     // A title Button that squashes and springs back, then acts.

@@ -195,6 +195,20 @@ public class ParentsTests
     }
 
     [Fact]
+    public void RoomSevensOfferPausesTheGameAndBuysThroughTheGate()
+    {
+        Session game = Play.Game().Run("wait 3", "tap PlayButton", "wait 15");
+        game.Run(Enumerable.Repeat(new[] { "tap ArrowRight", "wait 1.2" }, 7).SelectMany(c => c).ToArray());
+        game.Run("tap OfferSign", "wait 1.5");
+        Assert.Equal(GameState.Paused, GameManager.instance.gameState);
+        Pass(game.Run("tap BuyButton", "wait 0.5"));
+        Assert.Equal("Purchase Failed", Info(game));
+        game.Run("tap UI/InfoWindow/NeutralButton", "wait 0.5", "tap FullVersionOffer/Background", "wait 0.5");
+        Assert.Equal(GameState.Playing, GameManager.instance.gameState);
+        Assert.False(game.Shown("FullVersionOffer/Background"));
+    }
+
+    [Fact]
     public void ASaleThanksHidesTheBuyButtonAndUnlocksTheFullVersionForGood()
     {
         string prefs = Prefs();
@@ -204,10 +218,10 @@ public class ParentsTests
         Assert.False(game.Shown("BuyFullVersionButton"));
         Assert.Equal("daycare-full-version", PlayerPrefs.GetString("Bundle"));
         Session next = Play.Game("--prefs", prefs);
-        new GameObject("Offer").AddComponent<DestroyInFullVersion>();
+        Assert.NotNull(next.Find("FullVersionLock"));
         next.Run("wait 1");
         Assert.True(GameManager.instance.appDefinition.isFullVersion);
-        Assert.Empty(Host.AllComponents<DestroyInFullVersion>());
+        Assert.Null(next.Find("FullVersionLock"));
     }
 
     [Fact]
