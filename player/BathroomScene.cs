@@ -105,8 +105,4 @@ public static class BathroomScene
         Add<CaptureCharacterTouch>(area.gameObject, "CaptureCharacter", capture);
     }
 
-    static GameObject Art(string name, GameObject parent, float x, float y, float z)
-    {
-        return Add<SpriteRenderer>(Make(name, parent, x, y, z), "sprite", Sprite(name)).gameObject;
-    }
 }

@@ -99,10 +99,6 @@ public static class Kids
         return kid;
     }
 
-    static GameObject Art(string name, GameObject parent, float x, float y, float z)
-    {
-        return Add<SpriteRenderer>(SceneKit.Make(name, parent, x, y, z), "sprite", Sprite(name)).gameObject;
-    }
 
     // Both sit at the part's centre (a drag aimed at them aims at the part).
     static void Part(Character character, string detector, string receiver, CharacterBodyPart part, Vector3 centre, Vector3 size)

@@ -22,10 +22,6 @@ public static class PlaygroundScene
         Gachapon(view);
     }
 
-    static GameObject Art(string name, GameObject parent, float x = 0f, float y = 0f, float z = 0f)
-    {
-        return Add<SpriteRenderer>(Make(name, parent, x, y, z), "sprite", Sprite(name)).gameObject;
-    }
 
     static BoxCollider Box(GameObject go, Vector3 center, Vector3 size, bool trigger)
     {

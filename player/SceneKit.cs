@@ -48,6 +48,12 @@ public static class SceneKit
         return Add<T>(Make(name, parent, x, y, z));
     }
 
+    // A piece of blank art: an object showing the placeholder sprite of its name.
+    public static GameObject Art(string name, GameObject parent, float x = 0f, float y = 0f, float z = 0f)
+    {
+        return Add<SpriteRenderer>(Make(name, parent, x, y, z), "sprite", Sprite(name)).gameObject;
+    }
+
     // ------------------------------------------------------------------ reflection
 
     // Sets "name", value, "name", value, ... on any field or property, private serialized fields included.

@@ -186,10 +186,6 @@ public static class TheatreBedroomScene
         return pillow;
     }
 
-    static GameObject Art(string name, GameObject parent, float x, float y, float z)
-    {
-        return Add<SpriteRenderer>(Make(name, parent, x, y, z), "sprite", Sprite(name)).gameObject;
-    }
 
     static GameObject Detector(string name, GameObject parent, float x, float y, float z, float width, float height)
     {
