@@ -104,5 +104,4 @@ public static class BathroomScene
             "CharacterMouthVisible", mouth, "TouchDetector", area, "ParentAnchorWhenCaptured", anchor.transform);
         Add<CaptureCharacterTouch>(area.gameObject, "CaptureCharacter", capture);
     }
-
 }

@@ -99,7 +99,6 @@ public static class Kids
         return kid;
     }
 
-
     // Both sit at the part's centre (a drag aimed at them aims at the part).
     static void Part(Character character, string detector, string receiver, CharacterBodyPart part, Vector3 centre, Vector3 size)
     {

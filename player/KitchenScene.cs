@@ -130,7 +130,6 @@ public static class KitchenScene
         return Kids.Make(name, parent, new Vector3(x, 0f, z), type, new Vector3(width, height, width));
     }
 
-
     // A drop receiver: a trigger box on layer 13.
     static T Receiver<T>(string name, GameObject parent, Vector3 centre, Vector3 size, params object[] fields) where T : Component
     {

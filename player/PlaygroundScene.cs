@@ -22,7 +22,6 @@ public static class PlaygroundScene
         Gachapon(view);
     }
 
-
     static BoxCollider Box(GameObject go, Vector3 center, Vector3 size, bool trigger)
     {
         return Add<BoxCollider>(go, "center", center, "size", size, "isTrigger", trigger);

@@ -186,7 +186,6 @@ public static class TheatreBedroomScene
         return pillow;
     }
 
-
     static GameObject Detector(string name, GameObject parent, float x, float y, float z, float width, float height)
     {
         return Add<BoxCollider2D>(Make(name, parent, x, y, z), "size", new Vector2(width, height)).gameObject;

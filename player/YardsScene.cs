@@ -126,7 +126,6 @@ public static class YardsScene
         return Kids.Make(name, room, new Vector3(x, 0f, z), type, size);
     }
 
-
     // The receiver on the object itself: a trigger box on layer 13.
     static T Receiver<T>(GameObject go, Vector3 centre, Vector3 size, params object[] fields) where T : Component
     {
