@@ -11,7 +11,7 @@ using static SceneKit;
 public static class GameScene
 {
     public static readonly string[] RoomNames = { "Frontyard", "Playground", "Kitchen", "Theatre", "Bedroom", "Bathroom", "Backyard", "FullVersion" };
-    static readonly float[] RoomLights = { 1f, 0.8f, 0.85f, 0.6f, 0.5f, 0.9f, 1f, 1f };
+    static readonly float[] RoomLights = { 1f, 0.8f, 0.85f, 0.6f, 0.9f, 0.9f, 1f, 1f };
     public const float RoomDistance = 9.5f;
 
     public static void Build()
@@ -194,9 +194,9 @@ public static class GameScene
         // The title breathes the group's scale while ButtonFeedback squashes the button's own.
         RectTransform playGroup = UI("PlayButtonGroup", titleObject, 0f, -250f, 320f, 320f);
         Button play = TitleButton("PlayButton", playGroup.gameObject, game.PlayGame, 0f, 0f, 320f);
-        TitleButton("ParentalControlButton", titleObject,
-            () => UIController.instance.parentalGate.Show("ParentalControl", UIController.instance.parentalControl.Show), 760f, 380f, 160f);
+        TitleButton("ParentalControlButton", titleObject, game.OnParentalControlButtonTap, 760f, 380f, 160f);
         Button buy = TitleButton("BuyFullVersionButton", titleObject, game.OnBuyFullVersionButtonTap, 760f, -380f, 240f);
+        buy.gameObject.AddComponent<DestroyInFullVersion>();
 
         Set(title, "CloudTransform", cloud.rectTransform, "CloudImage", cloud, "RainbowTransform", rainbow.rectTransform, "RainbowImage", rainbow,
             "HappyTransform", happy.rectTransform, "DaycareTransform", daycare.rectTransform,

@@ -93,7 +93,7 @@ public static class KitchenScene
         {
             Interactable ingredient = Item("Ingredient" + (i + 1), group, 0.2f * i - 0.2f, 0f, InteractableType.COOKING_INGREDIENT, 0.18f, 0.2f);
             ingredient.gameObject.AddComponent<InteractableDisposable>();
-            ingredient.gameObject.AddComponent<InteractableCluster>();
+            Add<InteractableCluster>(ingredient.gameObject, "SetAsFirstSiblingWhenCollected", false);
         }
         ReceiverCluster cluster = Receiver<ReceiverCluster>("ReceiverCluster", stack, new Vector3(0f, 0f, 0f), new Vector3(0.7f, 0.8f, 0.5f),
             "ClusterGroup", group.transform, "MaxClusterMembers", 3, "FirstMemberLocalPosition", new Vector3(-0.2f, 0f, 0f), "SeparationBetweenMembersInX", 0.2f);

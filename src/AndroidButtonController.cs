@@ -37,12 +37,8 @@ public class AndroidButtonController : MonoBehaviour
                         Application.Quit();
                     };
 
-                    Action cancelAction = () =>
-                    {
-                        UIController.instance.infoTextWindow.Close();
-                    };
-
-                    UIController.instance.infoTextWindow.Show(quitGameTitle.localizedText, quitGameQuestion.localizedText, quitGameNegative.localizedText, cancelAction, quitGameAffirmative.localizedText, quitAction);
+                    // "No" only closes the question, which the window does by itself.
+                    UIController.instance.infoTextWindow.Show(quitGameTitle.localizedText, quitGameQuestion.localizedText, quitGameNegative.localizedText, null, quitGameAffirmative.localizedText, quitAction);
                     return;
                 }
             }

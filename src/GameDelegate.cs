@@ -64,6 +64,10 @@ public class GameDelegate : Singleton<GameDelegate> {
         GameManager.instance.storeKit.AskToBuy();
     }
 
+    public void OnParentalControlButtonTap() {
+        UIController.instance.parentalGate.Show("ParentalControl", UIController.instance.parentalControl.Show);
+    }
+
     void OnUserBoughtFullVersion() {
         GameUIManager.instance.HideBuyFullVersion();
     }

@@ -50,6 +50,7 @@ public class RateThisApp : PopupUIManagerWindowBase
 	private Color yellowStarColor = new Color(1f, 0.88f, 0.157f);
 	private WaitForSeconds timeToValidateStars = new WaitForSeconds(1f);
 	private int rating; // between 0 and 5
+	private float starsGroupY;
 
 	// ------------------------------------------------------------------------
 	// Public methods --
@@ -57,12 +58,22 @@ public class RateThisApp : PopupUIManagerWindowBase
 	{
 		titleLabel.text = rateGameTitleText.localizedText;
 		subtitleLabel.text = rateGameSubtitleText.localizedText;
-		for (int i = 0; i < starsImages.Length; i++) { starsImages[i].color = greyStarColor; starsButtons[i].interactable = true; }
+		// A rating cut short leaves its tweens, faded labels and raised stars group behind.
+		titleLabel.DOKill (); subtitleLabel.DOKill (); starsGroup.DOKill ();
+		titleLabel.color = new Color (titleLabel.color.r, titleLabel.color.g, titleLabel.color.b, 1);
+		subtitleLabel.color = new Color (subtitleLabel.color.r, subtitleLabel.color.g, subtitleLabel.color.b, 1);
+		starsGroup.localPosition = new Vector3 (starsGroup.localPosition.x, starsGroupY, starsGroup.localPosition.z);
+		for (int i = 0; i < starsImages.Length; i++) { starsImages[i].DOKill (); starsImages[i].color = greyStarColor; starsButtons[i].interactable = true; }
 		button.onClick.RemoveAllListeners ();
 		buttonGroup.alpha = 0;
 		buttonGroup.interactable = false;
 		buttonGroup.blocksRaycasts = false;
 		Show (true);
+	}
+
+	void Awake ()
+	{
+		starsGroupY = starsGroup.localPosition.y;
 	}
 
 	// ------------------------------------------------------------------------

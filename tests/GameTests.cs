@@ -91,8 +91,11 @@ public class GameTests
         Assert.Equal("Do you want to leave the game?", question.infoLabel.text);
         game.Run("key back", "wait 0.5");
         Assert.False(question.gameObject.activeInHierarchy);
+        int before = game.Lines.Count;
         game.Run("key back", "wait 0.5", "tap " + Session.PathOf(question.neutralButton), "wait 0.5");
         Assert.False(question.gameObject.activeInHierarchy);
+        Assert.Single(game.Lines.Skip(before), l => l == "[sound] CloseWindowClip");
+        Assert.True(game.Get<BlurOptimized>("MainCamera").enabled);
         Assert.False(game.Ended);
         game.Run("key back", "wait 0.5", "tap " + Session.PathOf(question.positiveButton));
         Assert.True(game.Printed("[quit]") && game.Ended);
@@ -196,6 +199,11 @@ public class GameTests
     {
         Session game = Playing();
         SceneController rooms = SceneController.instance;
+        // Every room as dark as the darkest: only rooms 1, 2 and 4 show it by the glow.
+        foreach (RoomController room in rooms.RoomList)
+        {
+            room.RoomLightIntensity = 0.5f;
+        }
         rooms.ChangeRoom(-1);
         Assert.Equal(0, rooms.GetActualRoomNumber());
         for (int n = 1; n <= 7; n++)

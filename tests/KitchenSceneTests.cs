@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -96,7 +97,9 @@ public class KitchenSceneTests
     [Fact]
     public void IngredientsFillThePanInThreeStepsAndThePanServesBowls()
     {
-        Session s = Kitchen();
+        Session s = Kitchen().Run("drag " + K + "IngredientStack/DragAndDropFromCluster " + K + "Floor", "wait 0.5");
+        Transform group = Drag(s, "Ingredient3", "IngredientStack/ReceiverCluster").Find(K + "IngredientStack/ClusterGroup").transform;
+        Assert.Equal(new[] { -0.2f, 0f, 0.2f }, new[] { 0, 1, 2 }.Select(i => (float)Math.Round(group.GetChild(i).localPosition.x, 3)));
         Transform content = s.Find(K + "CookingPan/View/PanContent").transform;
         ParticleSystem success = s.Get<ParticleSystem>("SuccessParticles");
         foreach (float height in new[] { 0.6f, 0.8f, 1f })

@@ -100,8 +100,12 @@ public class ParentsTests
     [Fact]
     public void RatingFiveStarsLeadsToTheStoreAndFewerToFeedbackInTheLanguage()
     {
-        Session demo = Play.Demo().Run("wait 3", "tap PlayButton", "tap ButtonsGroup/RateButton", "tap Star5");
+        // A rating cut short by closing leaves nothing behind for the next opening.
+        Session demo = Play.Demo().Run("wait 3", "tap PlayButton", "tap ButtonsGroup/RateButton", "tap Star3", "wait 1.3", "tap UI/RateThisApp/CloseButton", "wait 0.5");
         RateThisApp rate = UIController.instance.rateThisApp;
+        demo.Run("tap ButtonsGroup/RateButton", "wait 1");
+        Assert.Equal(new[] { 1f, 0f }, new[] { rate.subtitleLabel.color.a, rate.starsGroup.localPosition.y });
+        demo.Run("tap Star5");
         Assert.Equal(5, rate.starsImages.Count(i => i.color.b < 0.5f));
         demo.Run("wait 4");
         Assert.Equal("Thank you!", rate.titleLabel.text);
@@ -222,6 +226,7 @@ public class ParentsTests
         next.Run("wait 1");
         Assert.True(GameManager.instance.appDefinition.isFullVersion);
         Assert.Null(next.Find("FullVersionLock"));
+        Assert.Null(next.Find("BuyFullVersionButton"));
     }
 
     [Fact]
