@@ -30,7 +30,7 @@ public static class BathroomScene
         Add<Transform>(Art("BathtubWater", root, 0.05f, 0.262f, 0f), "localScale", new Vector3(0.3f, 1f, 0.3f));
         Make("WaterView", root); // holds only the floating toys: Bathtub reads an Interactable off each of its children
         Art("Tap", root, 0.85f, 1.1f, 0.4f);
-        Art("WaterEffect", root, 0.85f, 0.8f, 0.35f);
+        Add<ParticleSystem>(Art("WaterEffect", root, 0.85f, 0.8f, 0.35f));
         GameObject anchor = Make("ParentAnchorWhenCaptured", root, 0f, 0.25f, 0.1f);
         BoxCollider2D area = Add<BoxCollider2D>(Make("TouchDetector", anchor, 0f, 0.6f, -0.3f), "size", new Vector2(0.9f, 1.2f));
         Capture(root, area, anchor, "SitDown", false, true);
@@ -56,7 +56,7 @@ public static class BathroomScene
             Add<BathToy>(toy.gameObject, "ToyPositionInBath", new Vector3(i == 0 ? -0.5f : 0.4f, 0.2f, -0.1f));
         }
         Interactable bubbles = Kids.Make("BubbleToy", room, new Vector3(-1.8f, 0f, -1.6f), InteractableType.NONE, new Vector3(0.25f, 0.4f, 0.25f));
-        Add<ParticleSystem>(Make("BubblesEmitter", bubbles.View, 0f, 0.4f, 0f), "loop", true);
+        Add<ParticleSystem>(Make("BubblesEmitter", bubbles.View, 0f, 0.4f, 0f), "loop", true, "playOnAwake", false);
         Wire(bubbles.gameObject.AddComponent<Toy_Bubbles>());
     }
 

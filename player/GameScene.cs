@@ -78,7 +78,7 @@ public static class GameScene
         GameObject effects = Make("EffectsController", null);
         foreach (string name in new[] { "TapParticles", "SmokeParticles", "SuccessParticles" })
         {
-            Make<ParticleSystem>(name, effects);
+            Add<ParticleSystem>(Make(name, effects), "playOnAwake", false);
         }
         Wire(effects.AddComponent<EffectsController>());
 
@@ -153,14 +153,16 @@ public static class GameScene
         Add<Arrow>(Add<SpriteRenderer>(Make("Arrow", view, 3.2f, 1.5f, 0.5f), "sprite", Sprite("Arrow")).gameObject, "Amplitude", 0.2f);
     }
 
-    // The arrows ride on the camera at the screen's sides; as world objects they are touched only while playing.
+    // The arrows ride on the camera at the screen's sides (at the same share of its width when portrait); as world
+    // objects they are touched only while playing.
     static void BuildArrows(GameObject cam, SceneController scene)
     {
         string[] names = { "ArrowLeft", "ArrowRight" };
+        float side = 5.5f * cam.GetComponent<Camera>().aspect * 9f / 16f;
         for (int i = 0; i < 2; i++)
         {
             int delta = i == 0 ? -1 : 1;
-            GameObject arrow = Make(names[i], cam, delta * 5.5f, 0f, 7f);
+            GameObject arrow = Make(names[i], cam, delta * side, 0f, 7f);
             Add<SpriteRenderer>(arrow, "sprite", Sprite(names[i]));
             Add<BoxCollider2D>(arrow, "size", new Vector2(1f, 1f));
             arrow.AddComponent<Button>().onClick.AddPersistentListener(() => scene.ChangeRoom(delta));

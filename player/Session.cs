@@ -187,19 +187,16 @@ public class Session
             Host.Step();
             Host.Step();
             return;
+        // show and ls take the rest of the line as the path: names may hold spaces ("SFX 1").
         case "show":
-            if (words.Length != 2)
+            if (words.Length < 2)
             {
                 break;
             }
-            Show(words[1]);
+            Show(string.Join(" ", words, 1, words.Length - 1));
             return;
         case "ls":
-            if (words.Length > 2)
-            {
-                break;
-            }
-            List(words.Length == 2 ? words[1] : null);
+            List(words.Length >= 2 ? string.Join(" ", words, 1, words.Length - 1) : null);
             return;
         case "quit":
             if (words.Length != 1)
@@ -229,9 +226,18 @@ public class Session
             Host.Print("[touch] nothing at " + path);
             return null;
         }
-        // A finger on a thing without a touch area of its own lands on the first one inside it (a child's TouchCollider).
-        Collider2D area = go.GetComponent<Collider2D>() == null && go.GetComponent<UnityEngine.UI.Graphic>() == null ? go.GetComponentInChildren<Collider2D>() : null;
-        return area != null ? area.gameObject : go;
+        // A finger on a thing without a touch area of its own lands on the first enabled one inside it (a child's TouchCollider).
+        if (go.GetComponent<Collider2D>() == null && go.GetComponent<UnityEngine.UI.Graphic>() == null)
+        {
+            foreach (Collider2D area in go.GetComponentsInChildren<Collider2D>())
+            {
+                if (area.enabled)
+                {
+                    return area.gameObject;
+                }
+            }
+        }
+        return go;
     }
 
     // Steps frames until the finger has lifted.
@@ -437,7 +443,9 @@ public class Session
             }
             foreach (PropertyInfo p in t.GetProperties(flags))
             {
-                if (p.GetIndexParameters().Length > 0 || p.GetGetMethod() == null || p.IsDefined(typeof(ObsoleteAttribute), true) || !seen.Add(p.Name))
+                // Reading Renderer.material would give the renderer a copy of its material: its sharedMaterial is shown.
+                if (p.GetIndexParameters().Length > 0 || p.GetGetMethod() == null || p.IsDefined(typeof(ObsoleteAttribute), true) || !seen.Add(p.Name)
+                    || (c is Renderer && p.Name == "material"))
                 {
                     continue;
                 }

@@ -183,13 +183,14 @@ public class DockTests
         Transform row = s.Find("CharacterSelectionDock/BottomAnchor/Dock/CharactersGroup").transform;
         float halfWidth = s.Find("BottomRightAnchor").transform.localPosition.x;
         row.localPosition = new Vector3(-1f, 0f, 0f);
-        DragButton(s, "Neil", 0f, 700f);
+        // Neil is scrolled off the screen; Gus is still on it.
+        DragButton(s, "Gus", 0f, 700f);
         s.Run("wait 0.5");
         Assert.Equal(Centred(4), Slots(s));
         Assert.Equal(-1f, row.localPosition.x, 2);
 
-        s.Run("drag Neil/TouchCollider CharacterDetector", "wait 0.5");
-        Assert.Equal(Centred(5).Last(), Slots(s)[0]);
+        s.Run("drag Gus/TouchCollider CharacterDetector", "wait 0.5");
+        Assert.Equal(Centred(5).Last(), Slots(s)[2]);
         Assert.Equal(Centred(5), Slots(s).OrderBy(x => x));
         Assert.Equal(-(6 * 0.35f - halfWidth), row.localPosition.x, 2);
     }

@@ -102,6 +102,25 @@ public class GameTests
     }
 
     [Fact]
+    public void AnOpenPopupTakesTheTouchMeantForThePlayButtonUnderIt()
+    {
+        Session game = Play.Game().Run("wait 3", "tap ParentalControlButton", "wait 0.5", "tap PlayButton", "wait 1");
+        Assert.Equal(GameState.GameTitle, State);
+        Assert.Contains(game.Lines, l => l.StartsWith("[touch] GameUI/GameTitle/PlayButtonGroup/PlayButton is covered by UI/"));
+    }
+
+    [Fact]
+    public void AChildInAnotherRoomIsOffTheScreenAndOutOfReach()
+    {
+        Session game = Playing().Run("tap ArrowRight", "wait 1.1", "tap ArrowRight", "wait 1.1");
+        Character away = SceneController.instance.GetRoom(0).RoomCharacters[0];
+        Vector3 at = away.transform.position;
+        game.Run("drag " + away.name + "/TouchCollider Rooms/Kitchen");
+        Assert.Contains("[touch] nothing at " + Session.PathOf(away.transform) + "/TouchCollider", game.Lines);
+        Assert.Equal(at, away.transform.position);
+    }
+
+    [Fact]
     public void DecorationsMoveByThemselvesAndTitleButtonsSquashBeforeActing()
     {
         Session game = Play.Game().Run("wait 2");

@@ -21,8 +21,8 @@ public class ParentsTests
     static string Title(Session s) => s.Get<Text>("UI/ParentalControlLandscape/TitleLabel").text;
     static void NextLanguage() => GameManager.instance.languageKit.ToggleLanguage();
 
-    // Taps the lock the open gate asks for, as often as it asks, and lets it close.
-    static Session Pass(Session s) => s.Run(Enumerable.Repeat("tap " + Lock + "Button", Taps).Append("wait 1").ToArray());
+    // Waits for the gate to open over what it covers, taps the lock it asks for, as often as it asks, and lets it close.
+    static Session Pass(Session s) => s.Run("wait 0.5").Run(Enumerable.Repeat("tap " + Lock + "Button", Taps).Append("wait 1").ToArray());
     static Session Settings(Session s) => Pass(s.Run("wait 3", "tap ParentalControlButton", "wait 0.5"));
     static string StartPopup(Session s) => new[] { "RateThisApp", "MoreAppsPopupLandscape", "FullScreenPopupLandscape" }.FirstOrDefault(p => s.Shown("UI/" + p));
 
@@ -207,7 +207,7 @@ public class ParentsTests
         Assert.Equal(GameState.Paused, GameManager.instance.gameState);
         Pass(game.Run("tap BuyButton", "wait 0.5"));
         Assert.Equal("Purchase Failed", Info(game));
-        game.Run("tap UI/InfoWindow/NeutralButton", "wait 0.5", "tap FullVersionOffer/Background", "wait 0.5");
+        game.Run("wait 0.5", "tap UI/InfoWindow/NeutralButton", "wait 0.5", "tap FullVersionOffer/Background", "wait 0.5");
         Assert.Equal(GameState.Playing, GameManager.instance.gameState);
         Assert.False(game.Shown("FullVersionOffer/Background"));
     }
@@ -243,7 +243,9 @@ public class ParentsTests
         Session demo = Play.Demo().Run("wait 3", "tap PlayButton", "tap ButtonsGroup/RateButton");
         BlurOptimized blur = demo.Get<BlurOptimized>("MainCamera");
         Assert.True(blur.enabled && demo.Shown("UI/Background"));
-        Transform gear = demo.Run("tap PurchaseButton", "wait 0.1").Find("Gear1").transform;
+        // The open popup covers the scene's buttons: the purchase is asked for under it, as a store prompt would be.
+        demo.Get<SceneTest>("SceneTest").OnTapOnPurchaseButton();
+        Transform gear = demo.Run("wait 0.1").Find("Gear1").transform;
         Quaternion turn = gear.localRotation;
         demo.Run("wait 0.1");
         Assert.NotEqual(turn, gear.localRotation);
@@ -322,7 +324,7 @@ public class ParentsTests
     [Fact]
     public void ReceiptCheckAcceptsOnlyAGenuineReceiptForTheFullVersion()
     {
-        Session demo = Play.Demo().Run("wait 1");
+        Session demo = Play.Demo().Run("wait 3");
         Selling(() => demo.Run("tap PlayButton", "tap PurchaseButton", "wait 1"));
         IStoreController store = (IStoreController)typeof(StoreKit).GetField("storeController", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         string receipt = store.products.WithID(UIScene.InAppId).receipt;

@@ -142,11 +142,20 @@ namespace UnityEngine
             }
             foreach (Component c in all)
             {
-                Behaviour b = c as Behaviour;
-                if (b != null)
-                {
-                    b.Refresh();
-                }
+                Refresh(c);
+            }
+        }
+
+        private static void Refresh(Component c)
+        {
+            Behaviour b = c as Behaviour;
+            if (b != null)
+            {
+                b.Refresh();
+            }
+            else if (c is ParticleSystem p && !c.destroyed)
+            {
+                p.Refresh();
             }
         }
 
@@ -378,11 +387,7 @@ namespace UnityEngine
             }
             foreach (Component c in t.go.components.ToArray())
             {
-                Behaviour b = c as Behaviour;
-                if (b != null)
-                {
-                    b.Refresh();
-                }
+                Refresh(c);
             }
             foreach (Transform child in t.children.ToArray())
             {

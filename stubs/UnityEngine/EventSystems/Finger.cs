@@ -72,7 +72,7 @@ namespace UnityEngine.EventSystems
                 yield break;
             }
             yield return null;
-            Release(data, target);
+            Release(data, data.pointerPressRaycast.gameObject);
         }
 
         private static IEnumerator DragGesture(GameObject obj, GameObject target, float seconds)
@@ -143,6 +143,14 @@ namespace UnityEngine.EventSystems
             {
                 Host.Print("[touch] nothing at " + PathOf(obj));
                 return null;
+            }
+            GameObject cover = Cover(obj, screen);
+            if (cover != null)
+            {
+                Host.Print("[touch] " + PathOf(obj) + " is covered by " + PathOf(cover));
+                obj = cover;
+                world = cover.transform.position;
+                module = null;
             }
             PointerEventData data = new PointerEventData(EventSystem.current);
             data.pointerId = 0;
@@ -243,35 +251,10 @@ namespace UnityEngine.EventSystems
             }
             if (IsUI(go))
             {
-                Graphic graphic = go.GetComponent<Graphic>();
-                if (graphic == null || !graphic.isActiveAndEnabled || !graphic.raycastTarget)
-                {
-                    return false;
-                }
                 Selectable selectable = go.GetComponent<Selectable>();
-                if (selectable != null && (!selectable.isActiveAndEnabled || !selectable.IsInteractable()))
+                if (!TakesRays(go) || (selectable != null && (!selectable.isActiveAndEnabled || !selectable.IsInteractable())))
                 {
                     return false;
-                }
-                for (Transform t = go.transform; t != null; t = t.parent)
-                {
-                    bool stop = false;
-                    foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
-                    {
-                        if (!group.enabled)
-                        {
-                            continue;
-                        }
-                        if (!group.blocksRaycasts)
-                        {
-                            return false;
-                        }
-                        stop |= group.ignoreParentGroups;
-                    }
-                    if (stop)
-                    {
-                        break;
-                    }
                 }
                 screen = ScreenPoint(go);
                 world = go.transform.position;
@@ -286,12 +269,85 @@ namespace UnityEngine.EventSystems
             }
             world = collider.transform.TransformPoint(new Vector3(collider.offset.x, collider.offset.y, 0f));
             Vector3 point = cam.WorldToScreenPoint(world);
-            if (point.z <= 0f)
+            if (point.z <= 0f || point.x < 0f || point.x > Screen.width || point.y < 0f || point.y > Screen.height)
             {
                 return false;
             }
             screen = new Vector2(point.x, point.y);
             return true;
+        }
+
+        // A UI object takes rays when its Graphic does and no CanvasGroup above it blocks them.
+        private static bool TakesRays(GameObject go)
+        {
+            Graphic graphic = go.GetComponent<Graphic>();
+            if (graphic == null || !graphic.isActiveAndEnabled || !graphic.raycastTarget)
+            {
+                return false;
+            }
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                bool stop = false;
+                foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
+                {
+                    if (!group.enabled)
+                    {
+                        continue;
+                    }
+                    if (!group.blocksRaycasts)
+                    {
+                        return false;
+                    }
+                    stop |= group.ignoreParentGroups;
+                }
+                if (stop)
+                {
+                    break;
+                }
+            }
+            return true;
+        }
+
+        // As in Unity, the canvas is raycast before the world: the UI object drawn last (the later in hierarchy order)
+        // that takes rays and whose rect holds the point, unless it is the target or inside it.
+        private static GameObject Cover(GameObject target, Vector2 point)
+        {
+            GameObject top = null;
+            foreach (GameObject root in Host.Roots())
+            {
+                Topmost(root.transform, point, ref top);
+            }
+            for (Transform t = top != null ? top.transform : null; t != null; t = t.parent)
+            {
+                if (t.gameObject == target)
+                {
+                    return null;
+                }
+            }
+            return top;
+        }
+
+        private static void Topmost(Transform t, Vector2 point, ref GameObject top)
+        {
+            if (!t.gameObject.activeSelf)
+            {
+                return;
+            }
+            RectTransform rt = t as RectTransform;
+            if (rt != null && IsUI(t.gameObject) && TakesRays(t.gameObject))
+            {
+                // The rect around the point the stand-in places the object at.
+                Vector2 half = new Vector2(rt.sizeDelta.x * rt.lossyScale.x, rt.sizeDelta.y * rt.lossyScale.y) * 0.5f;
+                Vector2 centre = ScreenPoint(t.gameObject);
+                if (Mathf.Abs(point.x - centre.x) <= half.x && Mathf.Abs(point.y - centre.y) <= half.y)
+                {
+                    top = t.gameObject;
+                }
+            }
+            for (int i = 0; i < t.childCount; i++)
+            {
+                Topmost(t.GetChild(i), point, ref top);
+            }
         }
 
         private static Collider2D TouchArea(GameObject go)

@@ -6,6 +6,8 @@ namespace UnityEngine
         public Color startColor = Color.white;
         public float duration = 1f;
         public bool loop;
+        public bool playOnAwake = true;
+        private bool wasActive;
         private bool playing;
         private bool paused;
         private float startTime;
@@ -52,6 +54,20 @@ namespace UnityEngine
                     system.paused = true;
                 }
             }
+        }
+
+        // Host-side, as the object turns on or off: a system set to play on awake starts over whenever its object
+        // becomes active in the hierarchy.
+        internal void Refresh()
+        {
+            bool active = gameObject.activeInHierarchy;
+            if (active && !wasActive && playOnAwake)
+            {
+                playing = true;
+                paused = false;
+                startTime = Time.time;
+            }
+            wasActive = active;
         }
 
         private ParticleSystem[] Systems(bool withChildren)
