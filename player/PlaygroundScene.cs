@@ -165,7 +165,7 @@ public static class PlaygroundScene
         Wire(root.AddComponent<Windmill>());
     }
 
-    // The balls are made before the Gachapon so that they have started (and kept their gravity) when it puts them away.
+    // The Gachapon starts before its balls, so it puts them away before they have started.
     static void Gachapon(GameObject view)
     {
         GameObject root = Make("Gachapon", view, 0.6f, 0f, -2.4f);
@@ -173,11 +173,11 @@ public static class PlaygroundScene
         GameObject detector = Make("TouchDetector", root, 0f, 0.8f, -0.3f);
         Add<BoxCollider2D>(detector, "size", new Vector2(0.8f, 1.4f));
         GameObject balls = Make("GachaponBallsGroup", root);
+        Gachapon gachapon = root.AddComponent<Gachapon>();
         for (int i = 1; i <= 4; i++)
         {
             Kids.Make("GachaponBall" + i, balls, new Vector3(0.35f, 0.05f, -0.45f), InteractableType.NONE, new Vector3(0.3f, 0.3f, 0.3f));
         }
-        Gachapon gachapon = root.AddComponent<Gachapon>();
         Wire(gachapon);
         EventTrigger.Entry tap = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
         tap.callback.AddPersistentListener(gachapon.OnTap);

@@ -38,6 +38,11 @@ public class BalloonReceiver : MonoBehaviour
                 actualBalloons++;
                 balloons[actualBalloons - 1] = balloon;
                 balloon.CollectInCluster(Vector3.zero);
+                // A balloon back in an emptied dispenser is its new top one, shown as after a release.
+                if (actualBalloons == 1 && BalloonGroup.childCount == 1)
+                {
+                    StartCoroutine(ShowNextBalloon());
+                }
             }
         }
     }

@@ -49,6 +49,9 @@ public class BedPlush : MonoBehaviour, IWhileDragAndDropEvents
 		interactable.SurfaceCollider.isTrigger = false;
 		// Undoes the 0.2 z offset given to the touch collider while in bed.
 		interactable.TouchCollider.transform.localPosition = new Vector3(0f, 0f, 0f);
+		// Undoes the in-bed scale and tilt of the view.
+		interactable.View.transform.localScale = interactable.DragAndDrop.GetViewInitialScale();
+		interactable.View.transform.localRotation = Quaternion.Euler(interactable.DragAndDrop.GetViewInitialRotation());
     }
 
     public void SetPlushInBed(Transform bedView, Bed newBed, string side)

@@ -159,8 +159,8 @@ public class CharacterPose : MonoBehaviour
     }
 
     /// <summary>
-    /// Restores the face saved in OnDisable and replays actualAnimation, since a re-enabled
-    /// Animator starts from its default state.
+    /// Restores the face saved in OnDisable (first, the authored face saved in Awake) and replays
+    /// actualAnimation, since a re-enabled Animator starts from its default state.
     /// </summary>
     private void OnEnable()
     {
@@ -185,6 +185,7 @@ public class CharacterPose : MonoBehaviour
     {
         interactable = GetComponentInParent<Interactable>();
         animator = interactable.View.GetComponent<Animator>();
+        OnDisable();
     }
 
     private void Start()

@@ -59,6 +59,7 @@ public class CharacterSelectionDockSlider : MonoBehaviour, IBeginDragHandler, ID
 			if (outBounds > 1f)
 			{
 				ExecuteEvents.Execute(eventData.pointerPress, eventData, ExecuteEvents.endDragHandler);
+				eventData.pointerDrag = null;
 			}
 		}
 		else if (newY > expandedPosition)
@@ -70,6 +71,7 @@ public class CharacterSelectionDockSlider : MonoBehaviour, IBeginDragHandler, ID
 			if (outBounds < -0.35f)
 			{
 				ExecuteEvents.Execute(eventData.pointerPress, eventData, ExecuteEvents.endDragHandler);
+				eventData.pointerDrag = null;
 			}
 		}
 
@@ -98,6 +100,8 @@ public class CharacterSelectionDockSlider : MonoBehaviour, IBeginDragHandler, ID
 		// Taps that end a drag are ignored, so a drag doesn't also toggle the dock.
 		if (!eventData.dragging)
 		{
+			// The idle wobble pauses until the squash settles, as after a drag.
+			isDragging = true;
 			if (dockOpened)
 			{
 				CloseDock();
@@ -108,7 +112,7 @@ public class CharacterSelectionDockSlider : MonoBehaviour, IBeginDragHandler, ID
 				OpenDock();
 				dragger.DOScale(new Vector3(1.2f, 0.8f, 1f), 0.1f);
 			}
-			dragger.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutElastic).SetDelay(0.15f);
+			dragger.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutElastic).SetDelay(0.15f).OnComplete(()=>isDragging = false);
 		}
 	}
 	

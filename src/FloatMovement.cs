@@ -22,7 +22,7 @@ public class FloatMovement : MonoBehaviour
 	{
 		initPosX = transform.localPosition.x;
 		initPosY = transform.localPosition.y;
-		initRotation = transform.rotation.z;
+		initRotation = transform.eulerAngles.z;
 
 		// Each instance adds a random 0..randomDesviation to its speeds so copies drift out of
 		// step; rotation speed gets no offset.

@@ -110,8 +110,8 @@ public class Interactable : MonoBehaviour
     }
 
     /// <summary>
-    /// Same reset as Respawn without the pop-in animation; useGravityOnStart is only filled in
-    /// Start, so calling this earlier gives no gravity.
+    /// Same reset as Respawn without the pop-in animation; useGravityOnStart is the gravity the
+    /// object had when it woke.
     /// </summary>
     public void RespawnImmediately()
     {
@@ -163,10 +163,7 @@ public class Interactable : MonoBehaviour
         InteractableCharacter = GetComponent<Character>();
         // InteractableDragAndDrop lives on the touch collider's object, not on this root.
         DragAndDrop = TouchCollider.GetComponent<InteractableDragAndDrop>();
-    }
-
-    void Start()
-    {
+        // Kept at wake: an object put away before its Start (a Gachapon ball) keeps its gravity.
         useGravityOnStart = Rigidbody.useGravity;
     }
 }

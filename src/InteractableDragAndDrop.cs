@@ -266,9 +266,9 @@ public class InteractableDragAndDrop : MonoBehaviour, IBeginDragHandler, IDragHa
             if (newRaycastHits[i].collider != null)
             {
                 IDragAndDropEvents dragReceiver = newRaycastHits[i].collider.GetComponent<IDragAndDropEvents>();
-                // A hit collider without an IDragAndDropEvents component adds null to the list, so
-                // later loops would call methods on null.
-                dragAndDropReceivers.Add(dragReceiver);
+                // A hit collider without an IDragAndDropEvents component is no receiver.
+                if (dragReceiver != null)
+                    dragAndDropReceivers.Add(dragReceiver);
             }
         }
 

@@ -106,7 +106,8 @@ public class InteractableEatable : InteractableWithCharacter
 			foodState = 0;
 		    // Replaces slot 0 of FoodViews permanently with the chosen alternative view.
 		    // refillType 1 maps to AlternativeViews[0], and later refills keep that replacement.
-		    // Any other FoodViews slots keep their current active state.
+		    // Any other FoodViews slots keep their current active state; the view replaced is hidden.
+		    FoodViews[0].SetActive(false);
 		    FoodViews[0] = AlternativeViews[refillType - 1];
 		    FoodViews[0].SetActive(true);
 		}

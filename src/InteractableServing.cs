@@ -102,13 +102,13 @@ public class InteractableServing : MonoBehaviour, IWhileDragAndDropEvents
 	/// </summary>
     private void BackToIdleState()
     {
-        // Only the position is reset here; the view may be left partly rotated if cancelled
-        // mid-tilt.
+        // Position and rotation are reset, so a pour cancelled mid-tilt leaves the view upright.
         if (IsBusy)
         {
         	IsBusy = false;
 
             interactable.View.transform.localPosition = Vector3.zero;
+            interactable.View.transform.localRotation = Quaternion.identity;
         }
     }
 

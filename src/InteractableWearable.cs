@@ -76,9 +76,8 @@ public class InteractableWearable : MonoBehaviour {
                 if (!IgnoreHandRotation) {
                     position.x = -position.x;
                     rotation.x = -rotation.x;
-                    // rotation.y + (360 - rotation.y) always comes out as 360, so a Y of 30
-                    // becomes 360, the same angle as 0.
-                    rotation.y = rotation.y + (360 - rotation.y);
+                    // A Y of 30 becomes 330, the same angle as -30.
+                    rotation.y = 360 - rotation.y;
                     rotation.z = -rotation.z;
                 }
                 break;

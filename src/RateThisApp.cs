@@ -89,7 +89,7 @@ public class RateThisApp : PopupUIManagerWindowBase
 
 		// Close
 		GameManager.instance.soundKit.PlayClip (UIController.instance.closeWindowClip, SoundKitChannel.SFX_CHANNEL);
-		Close (true);
+		Close (false);
 	}
 
 	/// <summary>

@@ -46,7 +46,9 @@ public class Robot : MonoBehaviour, IWhileDragAndDropEvents {
         Animator.SetBool("AnimateRobot", true);
         robotClip = GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnRobotEnabled, ZenraNia.SoundKitChannel.SFX_CHANNEL);
         robotClip.loop = true;
-        angle = Vector3.Angle(PivotView.localPosition, Vector3.zero);
+        // A random turn rate: over the two-second walk the view turns 4 × angle, up to half a turn
+        // either way.
+        angle = Random.Range(-45f, 45f);
         frames = 0;
     }
     public void MoveRobot() {

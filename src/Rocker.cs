@@ -118,7 +118,7 @@ public class Rocker : MonoBehaviour, ICaptureCharacterEvents
             endBalanceTween = null;
         }
         // The 330 degree y must match the other rotations so that only z changes.
-        RockerView.DOLocalRotate(new Vector3(0.0f, 330.0f, 0.0f), 0.5f);
+        endBalanceTween = RockerView.DOLocalRotate(new Vector3(0.0f, 330.0f, 0.0f), 0.5f);
     }
 
     private void Start()

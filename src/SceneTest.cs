@@ -131,4 +131,14 @@ public class SceneTest : MonoBehaviour {
 		// subscription above only reacts to later changes.
 		OnGameStateChanged ();
 	}
+
+	// The kits outlive this scene, so its handlers go with it.
+	void OnDestroy ()
+	{
+		Singleton<GameManager>.instance.gameStateChanged -= OnGameStateChanged;
+		Singleton<GameManager>.instance.soundKit.onMusicPreferenceChanged -= OnMusicPreferenceChanged;
+		Singleton<GameManager>.instance.soundKit.onSoundPreferenceChanged -= OnSoundPreferenceChanged;
+		Singleton<GameManager>.instance.languageKit.onLanguagePreferenceChanged -= OnLanguagePreferenceChanged;
+		Singleton<GameManager>.instance.storeKit.onStorePurchaseSuccess -= OnPurchaseSuccess;
+	}
 }

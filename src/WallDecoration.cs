@@ -14,9 +14,8 @@ public class WallDecoration : MonoBehaviour, IPointerClickHandler
 	public void OnPointerClick(PointerEventData eventData)
 	{
 		DecorationNumber++;
-		// Wraps after three steps whatever the array length: e.g. 2 goes to 0, so indices 3 and up
-		// are never shown.
-		if(DecorationNumber >= 3)
+		// Wraps after the last decoration.
+		if(DecorationNumber >= Decorations.Length)
 		{
 			DecorationNumber = 0;
 		}

@@ -106,10 +106,12 @@ public class WateringCan : InteractableWithCharacter {
             wateringPositionTweener = null;
         }
         WateringParticles.SetActive(false);
-        // When worn, no return tween is started, so the view stays where the kill left it and the
-        // flag stays set.
-        if (interactable.InteractableWearable.IsWeared)
+        // When worn, no return tween is started, so the view stays where the kill left it; the
+        // flag is cleared at once.
+        if (interactable.InteractableWearable.IsWeared) {
+            isAlreadyWateringFlower = false;
             return;
+        }
 
         wateringTweener = interactable.View.transform.DOLocalRotate(Vector3.zero, 0.2f);
         wateringPositionTweener = interactable.View.transform.DOLocalMove(Vector3.zero, 0.2f).OnComplete(() => 

@@ -51,7 +51,7 @@ public class BathroomSceneTests
         AudioSource water = Source(s.Get<Bathtub>("Bathtub"));
         Assert.True(water.isPlaying && water.loop && s.Shown("Bathtub/WaterEffect"));
         Assert.Equal(0f, Y(s, "Bathtub/WaterView"), 2);
-        s.Run("wait 1.2", "tap Bathtub", "wait 1");
+        s.Run("tap Bathtub", "wait 1.2", "tap Bathtub", "wait 1");
         Assert.Equal(0.77f, Y(s, "Bathtub/BathtubWater"), 2);
         Assert.Equal(0.508f, Y(s, "Bathtub/WaterView"), 2);
         Assert.Equal(Vector3.one, s.Find("Bathtub/BathtubWater").transform.localScale);

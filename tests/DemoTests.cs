@@ -40,6 +40,10 @@ public class DemoTests
         Assert.True(demo.Shown("ButtonsGroup"));
         demo.Run("tap HomeButton");
         AssertTitleLayout(demo);
+        UnityEngine.Object.Destroy(demo.Find("SceneTest"));
+        demo.Run("wait 0.1");
+        Delegate handlers = (Delegate)SceneKit.Get(GameManager.instance, "gameStateChanged");
+        Assert.DoesNotContain(handlers.GetInvocationList(), h => h.Target is SceneTest);
     }
 
     [Fact]

@@ -94,7 +94,10 @@ public class DockTests
         Assert.All(away, k => Assert.Equal(-1.3f, ViewY(s, k), 2));
         Assert.True(s.Printed("[sound] ParentalGateWrongButton"));
 
-        s.Run("drag DockButton ArrowRight", "wait 1");
+        float start = Time.time;
+        s.Run("drag DockButton ArrowRight 2");
+        Assert.True(Time.time - start < 1f);
+        s.Run("wait 1");
         Assert.True(slider.dockOpened);
         Assert.Equal(0.83f, DockY(s), 2);
         s.Run("drag DockButton BottomRightAnchor", "wait 1");

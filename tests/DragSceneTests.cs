@@ -301,7 +301,7 @@ public class DragSceneTests
             kid.OnDragInteractable(teddy, hand);
             Assert.Equal(x > 0f ? kid.LeftHandPivot : kid.RightHandPivot, teddy.transform.parent);
             Near(new Vector3(0.1f * x, 0f, -0.1f), teddy.transform.localPosition);
-            Assert.True(Quaternion.Euler(0f, x > 0f ? 30f : 360f, -20f * x) == teddy.View.transform.localRotation);
+            Assert.True(Quaternion.Euler(0f, x > 0f ? 30f : 330f, -20f * x) == teddy.View.transform.localRotation);
             Near(new Vector3(0.6f, 0.6f, 0.6f), teddy.View.transform.localScale);
             teddy.InteractableWearable.ReleaseFromWearing();
         }

@@ -36,6 +36,7 @@ public class GameTests
         Assert.True(game.Shown("CalviLioCurtain"));
         Assert.Equal(0f, game.Get<Image>("PlayButton").color.a);
         Assert.True(game.Printed("[sound] Music1"));
+        Assert.All(Kids, k => Assert.True(game.Find(k + "Head/EyesNormal").activeSelf));
         Transform car = Enumerable.Range(1, 4).Select(i => game.Find("Car" + i).transform).Single(c => c.gameObject.activeSelf);
         float carX = car.position.x;
         game.Run("wait 1.5");
@@ -133,6 +134,11 @@ public class GameTests
         Assert.True(game.Get<RawImage>("TitleBackground").uvRect.x > uv);
         Assert.NotEqual(0f, cloud.rotation.z);
         Assert.Equal(Quaternion.identity, game.Find("Cloud1/CloudFace").transform.rotation);
+        GameObject tilted = new GameObject("Tilted");
+        tilted.transform.rotation = Quaternion.Euler(0f, 0f, 30f);
+        tilted.AddComponent<FloatMovement>();
+        game.Run("wait 0.1");
+        Assert.Equal(30f, tilted.transform.eulerAngles.z, 2);
         Assert.Null(game.Find("DestroyOnAndroid"));
 
         game.Run("tap PlayButton");

@@ -71,7 +71,10 @@ public class KitchenSceneTests
         Session s = Kitchen();
         Assert.True(MaxTurn(s, "Jug", "Glass3", "Jug/View") > 80f);
         Assert.True(Shown(s, "Glass3/View/Water") && s.Find(K + "Jug/View/JugContent").transform.localScale == new Vector3(1f, 0.5f, 1f));
-        Drag(Drag(s, "Jug", "Glass2"), "Jug", "Glass1");
+        // Dropped mid-pour, the jug stands upright again.
+        s.Run("drag " + K + "Jug/TouchCollider " + K + "Glass2 0.5", "wait 0.5");
+        Assert.True(s.Find(K + "Jug/View").transform.localRotation == Quaternion.identity);
+        Drag(s, "Jug", "Glass1");
         Assert.True(Shown(s, "Glass2/View/Water") && Shown(s, "Glass1/View/Water"));
         Assert.False(Shown(s, "Jug/View/JugContent") || Get<InteractableServing>(s, "Jug").HasContent);
     }

@@ -120,6 +120,14 @@ public class PlaygroundSceneTests
         Assert.Equal("BalloonGroup", balloon.transform.parent.name);
         Assert.False(balloon.View.activeSelf);
         Assert.Equal(7, Count(game));
+
+        // Every balloon handed out: one popping back is the new top, shown again.
+        for (int i = 0; i < 7; i++)
+        {
+            game.Run("drag BalloonDispenserDragAndDrop " + Floor, "wait 1.6");
+        }
+        game.Run("wait 0.5", "drag Balloon7/TouchCollider Roof 1.5", "wait 2.5");
+        Assert.True(Count(game) == 1 && balloon.View.activeSelf);
     }
 
     [Fact]
@@ -129,9 +137,11 @@ public class PlaygroundSceneTests
         Interactable robot = game.Get<Interactable>("Robot");
         game.Run("drag Robot/TouchCollider " + Floor, "wait 1");
         Vector3 rest = robot.transform.position;
+        Vector3 facing = game.Find("RobotView").transform.forward;
         Assert.True(game.Printed("[sound] OnRobotEnabled") && robot.GetBusy() && robot.Rigidbody.isKinematic);
         game.Run("wait 2");
-        Assert.InRange((robot.transform.position - rest).magnitude, 1.5f, 2.1f);
+        Assert.InRange((robot.transform.position - rest).magnitude, 1f, 2.1f);
+        Assert.True(Vector3.Angle(facing, game.Find("RobotView").transform.forward) > 5f);
         Assert.False(robot.GetBusy() || robot.Rigidbody.isKinematic);
 
         game.Run("drag Robot/TouchCollider RobotShelf/RobotPlace 1.5", "wait 3");
@@ -159,7 +169,7 @@ public class PlaygroundSceneTests
         Assert.True(Speed(game) < 1f);
 
         game.Run("tap Gachapon/TouchDetector");
-        Assert.True(game.Find("GachaponView").transform.localScale.y < 1f && game.Shown("GachaponBall1"));
+        Assert.True(game.Find("GachaponView").transform.localScale.y < 1f && game.Shown("GachaponBall1") && game.Get<Rigidbody>("GachaponBall1").useGravity);
         game.Run("wait 1", "tap Gachapon/TouchDetector", "wait 0.5");
         Assert.True(!game.Shown("GachaponBall1") && game.Shown("GachaponBall2") && game.Printed("[sound] OnSmoke"));
     }

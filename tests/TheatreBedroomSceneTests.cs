@@ -220,6 +220,7 @@ public class TheatreBedroomSceneTests
         Assert.True(Mathf.Abs(third.position.x - bed.position.x) > 0.7f || third.position.z > 0.9f);
         s.Run("drag BunnyPlush/TouchCollider Pillow2", "wait 1", "drag ElephantPlush/TouchCollider BedView/TouchDetector", "wait 0.5");
         Assert.True(bed != T(s, "BunnyPlush").parent && bed == third.parent);
+        Assert.True(T(s, "BunnyPlush/View").localScale == Vector3.one && T(s, "BunnyPlush/View").localRotation == Quaternion.identity);
         Assert.Equal(0.3f, third.localPosition.x, 3);
 
         s.Run("drag Pillow1/TouchCollider BedView/TouchDetector", "wait 1");
