@@ -22,14 +22,14 @@ public class Bathroom_Tap : MonoBehaviour, IPointerClickHandler
 
 		float yRotation = 0f;
 
-		Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnFaucetTap,
+		GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnFaucetTap,
 		                                                  ZenraNia.SoundKitChannel.SFX_CHANNEL);
 
 		if(IsRunningWater)
 		{
 			yRotation = -180f;
 
-			runningWaterSource = Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnWateringPlants,
+			runningWaterSource = GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnWateringPlants,
 		                                                  ZenraNia.SoundKitChannel.SFX_CHANNEL);
 
 			// Registered with the room controller so the loop can be handled from outside; removed

@@ -106,7 +106,7 @@ public class Bathtub : MonoBehaviour, ICaptureCharacterEvents, IPointerClickHand
 		}
 
 		isBusy = true;
-		Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnFaucetTap,
+		GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnFaucetTap,
 		                                                  ZenraNia.SoundKitChannel.SFX_CHANNEL);
 
 		WaterEffect.SetActive(true);
@@ -124,7 +124,7 @@ public class Bathtub : MonoBehaviour, ICaptureCharacterEvents, IPointerClickHand
 			waterColliderTweener.Kill();
 		}
 
-		runningWaterSource = Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnWateringPlants,
+		runningWaterSource = GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnWateringPlants,
 		                                                  ZenraNia.SoundKitChannel.SFX_CHANNEL);
 
 		runningWaterSource.loop = true;

@@ -44,9 +44,9 @@ public class Bucket : InteractableWithCharacter
         // back at 1.01s to 1.21s.
         interactable.View.transform.DOMove(characterPosition, 0.2f);
         interactable.View.transform.DOLocalRotate(wateringRotation, 0.2f).SetDelay(0.21f).OnStart(()  => {
-            Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnWaterCharacter, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+            GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnWaterCharacter, ZenraNia.SoundKitChannel.SFX_CHANNEL);
         }).OnComplete(() => {
-            Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.KidHappy, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+            GameManager.instance.soundKit.PlayClip(SceneSound.instance.KidHappy, ZenraNia.SoundKitChannel.SFX_CHANNEL);
             // Splash sits 0.37 left and 0.4 below the pour point, which is 0.5 right and 2.0 above
             // the character.
             WaterSplashEffect.transform.position = characterPosition - new Vector3(0.37f, 0.4f, 0.0f); 
@@ -68,7 +68,7 @@ public class Bucket : InteractableWithCharacter
     public void Refill()
     {
         if (isFullOfWater) return;
-        Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnBucketRefilling, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+        GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnBucketRefilling, ZenraNia.SoundKitChannel.SFX_CHANNEL);
         interactable.InteractableWearable.IsWearableOnHand = false;
         isFullOfWater = true;
         interactable.View.transform.DOLocalRotate(refillRotation, 0.4f).OnComplete(() => {

@@ -76,7 +76,7 @@ public class BuyFullVersionController : MonoBehaviour
     public void OnBuyFullVersionTap()
     {
         // The purchase only starts after the parental gate is passed.
-        Singleton<UIController>.instance.parentalGate.Show("Full Version", delegate ()
+        UIController.instance.parentalGate.Show("Full Version", delegate ()
         {
             GameManager.instance.storeKit.BuyProductID(GameManager.instance.appDefinition.inAppId);
         });
@@ -88,7 +88,7 @@ public class BuyFullVersionController : MonoBehaviour
             fadeTweener.Kill();
 
         // Showing the offer pauses the game; hiding it resumes play.
-        Singleton<GameManager>.instance.SetGameState(GameState.Paused);
+        GameManager.instance.SetGameState(GameState.Paused);
 
         Background.gameObject.SetActive(true);
 
@@ -101,7 +101,7 @@ public class BuyFullVersionController : MonoBehaviour
         if (fadeTweener != null)
             fadeTweener.Kill();
 
-        Singleton<GameManager>.instance.SetGameState(GameState.Playing);
+        GameManager.instance.SetGameState(GameState.Playing);
 
         fadeTweener = Background.DOFade(0, 0.2f).SetEase(Ease.OutQuint).OnComplete(delegate ()
         {

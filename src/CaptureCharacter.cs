@@ -84,7 +84,7 @@ public class CaptureCharacter : MonoBehaviour, IDragAndDropEvents
         characterCaptured.Rigidbody.isKinematic = false;
         // The character goes back under the current room rather than staying under the captor's
         // anchor.
-        characterCaptured.transform.SetParent(Singleton<SceneController>.instance.GetActualRoom().transform);
+        characterCaptured.transform.SetParent(SceneController.instance.GetActualRoom().transform);
         characterCaptured.transform.localRotation = Quaternion.identity;
         characterCaptured.View.transform.localPosition = Vector3.zero;
         characterCaptured.View.transform.localRotation = Quaternion.identity;
@@ -121,7 +121,7 @@ public class CaptureCharacter : MonoBehaviour, IDragAndDropEvents
     {
         if (interactable.InteractableCharacter != null && IsSomeoneCaptured == false)
         {
-            Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnCharacterCaptured, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+            GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnCharacterCaptured, ZenraNia.SoundKitChannel.SFX_CHANNEL);
             interactable.BetweenInteractablesCollider.enabled = false;
             // The character's own touch is disabled so taps and drags land on TouchDetector, which
             // releases it.

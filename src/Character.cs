@@ -57,8 +57,8 @@ public class Character : MonoBehaviour
     {
         // Random.Range with ints excludes the upper bound, so index runs from 0 to Length-1.
         // KidNormalSounds must not be empty.
-        int index = Random.Range(0, Singleton<SceneSound>.instance.KidNormalSounds.Length);
-        Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.KidNormalSounds[index], ZenraNia.SoundKitChannel.VOICE_CHANNEL);
+        int index = Random.Range(0, SceneSound.instance.KidNormalSounds.Length);
+        GameManager.instance.soundKit.PlayClip(SceneSound.instance.KidNormalSounds[index], ZenraNia.SoundKitChannel.VOICE_CHANNEL);
     }
 
     public void EnableInteractablesTouchDetectors()
@@ -91,9 +91,9 @@ public class Character : MonoBehaviour
         {
             characterCaptor.ReleaseCapturedCharacter();
         }
-        Singleton<SceneController>.instance.GetRoom(ActualRoomNumber).OnCharacterLeft(this);
+        SceneController.instance.GetRoom(ActualRoomNumber).OnCharacterLeft(this);
 
-        Singleton<SceneController>.instance.GetActualRoom().OnCharacterJoined(this);
+        SceneController.instance.GetActualRoom().OnCharacterJoined(this);
 
         ActualRoomNumber = newRoom;
     }

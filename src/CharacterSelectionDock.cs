@@ -223,7 +223,7 @@ public class CharacterSelectionDock : MonoBehaviour
 
 		actualButton.Pop(0f);
 		// The current room is told that the character left, after its button is back in the dock.
-		Singleton<SceneController>.instance.GetActualRoom().OnCharacterLeft(temp);
+		SceneController.instance.GetActualRoom().OnCharacterLeft(temp);
 	}
 
 	public void HideCharacterSelectionDock()
@@ -270,16 +270,16 @@ public class CharacterSelectionDock : MonoBehaviour
 		actualCharacter.CharacterPose.ShowAnimation("Idle");
 		actualCharacter.ReleaseWearables(true);
 
-		Vector3 charPosition = Singleton<SceneController>.instance.GetActualRoom().transform.position;
+		Vector3 charPosition = SceneController.instance.GetActualRoom().transform.position;
 		charPosition.z = .2f;
 
 		actualCharacter.transform.position = charPosition;
-		actualCharacter.transform.SetParent(Singleton<SceneController>.instance.GetActualRoom().transform);
+		actualCharacter.transform.SetParent(SceneController.instance.GetActualRoom().transform);
 
 		// The live pointer is moved onto the character's touch collider, so the drag continues
 		// without lifting the finger.
 		InteractableDragAndDrop.TransferTouch(eventData, actualCharacter.GetComponent<Interactable>().TouchCollider.gameObject);
-		actualCharacter.MoveToNewRoom(Singleton<SceneController>.instance.GetActualRoomNumber());
+		actualCharacter.MoveToNewRoom(SceneController.instance.GetActualRoomNumber());
 
 		// The allowed depth band is camera z + 5.7 to camera z + 11.2.
 		float nearestPosition = Camera.main.transform.position.z + 9.7f -4;
@@ -292,7 +292,7 @@ public class CharacterSelectionDock : MonoBehaviour
 		var posRay = Camera.main.ScreenPointToRay(eventData.position);
 		var newPosInCamView = posRay.GetPoint(posCampDist);
 		
-		Singleton<EffectsController>.instance.ShowSmokeParticles(eventData.position);
+		EffectsController.instance.ShowSmokeParticles(eventData.position);
 
 		// Height and depth are clamped so the character lands on the room floor band and never
 		// outside it.

@@ -123,7 +123,7 @@ public class CharacterSelectionDockSlider : MonoBehaviour, IBeginDragHandler, ID
             selectionDock.Show();
             dockOpened = true;
 			dockTransform.DOLocalMoveY(expandedPosition, 0.5f).SetEase(Ease.OutExpo);
-			Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OpenWindow, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+			GameManager.instance.soundKit.PlayClip(SceneSound.instance.OpenWindow, ZenraNia.SoundKitChannel.SFX_CHANNEL);
         }
 	}
 
@@ -138,7 +138,7 @@ public class CharacterSelectionDockSlider : MonoBehaviour, IBeginDragHandler, ID
 			dockTransform.DOLocalMoveY(collapsedPosition, 0.5f).SetEase(Ease.OutExpo);
 			if (shouldPlaySound)
 			{
-				Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.ParentalGateWrongButton, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+				GameManager.instance.soundKit.PlayClip(SceneSound.instance.ParentalGateWrongButton, ZenraNia.SoundKitChannel.SFX_CHANNEL);
 			}
         }
     }

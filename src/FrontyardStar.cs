@@ -18,9 +18,9 @@ public class FrontyardStar : MonoBehaviour, IPointerClickHandler
     void IPointerClickHandler.OnPointerClick(PointerEventData eventData)
     {
         if (isAnimating) return;
-        Singleton<EffectsController>.instance.ShowTapParticles(eventData.position);
+        EffectsController.instance.ShowTapParticles(eventData.position);
         isAnimating = true;
-        Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnTapSound, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+        GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnTapSound, ZenraNia.SoundKitChannel.SFX_CHANNEL);
         // Wobble 30, -30, 15 then 0 degrees, each tween delayed to start as the previous one ends.
         StarView.DOLocalRotate(starRotLeft, 0.5f).SetEase(Ease.OutQuad);
         StarView.DOLocalRotate(starRotRight, 1.0f).SetEase(Ease.InOutQuad).SetDelay(0.5f);

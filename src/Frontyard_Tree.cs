@@ -74,14 +74,14 @@ public class Frontyard_Tree : MonoBehaviour, IDragAndDropEvents, IPointerClickHa
     void IPointerClickHandler.OnPointerClick(PointerEventData eventData)
     {
         if (isBusy) return;
-        Singleton<EffectsController>.instance.ShowTapParticles(eventData.position);
+        EffectsController.instance.ShowTapParticles(eventData.position);
         TrembleTree();
         ShowSingingBird();
     }
 
     private void TrembleTree()
     {
-        Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnTreeTremble, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+        GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnTreeTremble, ZenraNia.SoundKitChannel.SFX_CHANNEL);
         // Toggling off then on restarts the falling leaves on every shake.
         FallingLeaves.SetActive(false);
 
@@ -126,7 +126,7 @@ public class Frontyard_Tree : MonoBehaviour, IDragAndDropEvents, IPointerClickHa
         isBusy = true;
         BirdView.gameObject.SetActive(true);
         BirdView.DOScale(birdExitScale, 0.4f).SetDelay(0.4f).SetEase(Ease.OutBack).OnStart(()  => {
-            Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnBirdAppears, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+            GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnBirdAppears, ZenraNia.SoundKitChannel.SFX_CHANNEL);
         });
         BirdView.DOScale(Vector3.one, 0.1f).SetDelay(2.0f).OnComplete(() =>
         {

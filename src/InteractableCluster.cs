@@ -79,7 +79,7 @@ public class InteractableCluster : MonoBehaviour
         interactable.BetweenInteractablesTrigger.enabled = true;
         interactable.BetweenInteractablesTrigger.enabled = true;
         interactable.TouchCollider.enabled = true;
-        interactable.transform.SetParent(Singleton<SceneController>.instance.GetActualRoom().transform);
+        interactable.transform.SetParent(SceneController.instance.GetActualRoom().transform);
         InteractableDragAndDrop.TransferTouch(eventData, interactable.TouchCollider.gameObject);
     }
 

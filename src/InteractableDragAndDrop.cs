@@ -195,9 +195,9 @@ public class InteractableDragAndDrop : MonoBehaviour, IBeginDragHandler, IDragHa
 	    if (!forcedTouch)																// plays clip event in case it's not autostart
 	    {
 	    	if (OnDragClip != null)
-	        	Singleton<GameManager>.instance.soundKit.PlayClip(OnDragClip, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+	        	GameManager.instance.soundKit.PlayClip(OnDragClip, ZenraNia.SoundKitChannel.SFX_CHANNEL);
         	else
-        		Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnDrag, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+        		GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnDrag, ZenraNia.SoundKitChannel.SFX_CHANNEL);
 	    }
 	    
 	    // updates auxiliar properties
@@ -364,9 +364,9 @@ public class InteractableDragAndDrop : MonoBehaviour, IBeginDragHandler, IDragHa
 		}
 
 		if (OnDropClip != null)															// plays the drop clip, or the scene default one
-	        Singleton<GameManager>.instance.soundKit.PlayClip(OnDropClip, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+	        GameManager.instance.soundKit.PlayClip(OnDropClip, ZenraNia.SoundKitChannel.SFX_CHANNEL);
     	else
-    		Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnDrop, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+    		GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnDrop, ZenraNia.SoundKitChannel.SFX_CHANNEL);
 
 	    draggingVelocity = Vector3.zero;
         gestureScreenPosition = Vector3.zero;
@@ -467,7 +467,7 @@ public class InteractableDragAndDrop : MonoBehaviour, IBeginDragHandler, IDragHa
     {
         // Returning to the title or pausing ends any active drag, so the object is not left
         // floating without gravity.
-        switch (Singleton<GameManager>.instance.gameState)
+        switch (GameManager.instance.gameState)
         {
             case GameState.GameTitle:
 			case GameState.Paused:
@@ -498,7 +498,7 @@ public class InteractableDragAndDrop : MonoBehaviour, IBeginDragHandler, IDragHa
     private void Start()
     {
 	    // Subscribed with no matching unsubscribe in this class.
-	    Singleton<GameManager>.instance.gameStateChanged += OnGameStateChanged;
+	    GameManager.instance.gameStateChanged += OnGameStateChanged;
     }
 }
 

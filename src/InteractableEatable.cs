@@ -87,10 +87,10 @@ public class InteractableEatable : InteractableWithCharacter
 		{
 			// A drink makes no refill sound when it is already at state 0, that is, already full.
 			if (foodState != 0)
-           		Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnLiquidRefill, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+           		GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnLiquidRefill, ZenraNia.SoundKitChannel.SFX_CHANNEL);
         }
         else																		// ..if it is food it plays the food refill clip
-        	Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnFoodRefill, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+        	GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnFoodRefill, ZenraNia.SoundKitChannel.SFX_CHANNEL);
 
 		if (refillType == 0)                                                        // if the refill type is default..
 		{
@@ -153,9 +153,9 @@ public class InteractableEatable : InteractableWithCharacter
 		HideOtherFoodViews();																			// shows the next food view
 
 		if (IsDrink)																					// if it's a drink plays the drink eating sound..
-			Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.KidDrinking, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+			GameManager.instance.soundKit.PlayClip(SceneSound.instance.KidDrinking, ZenraNia.SoundKitChannel.SFX_CHANNEL);
 		else																							// ..if it's food pays the food eating sound
-	        Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.KidEating, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+	        GameManager.instance.soundKit.PlayClip(SceneSound.instance.KidEating, ZenraNia.SoundKitChannel.SFX_CHANNEL);
 			
 	    if (eatingCharacter != null)																	// updates the eating state of the character
 	        eatingCharacter.CharacterPose.ShowEating();

@@ -14,11 +14,11 @@ public class InteractableMusicInstrument : MonoBehaviour, IWearableEvents
     /// </summary>
     public void OnWearing()
     {
-        Singleton<SceneController>.instance.InstrumentWeared(Instrument);
+        SceneController.instance.InstrumentWeared(Instrument);
     }
 
     public void OnReleaseFromWearing()
     {
-        Singleton<SceneController>.instance.InstrumentReleased(Instrument);
+        SceneController.instance.InstrumentReleased(Instrument);
     }
 }

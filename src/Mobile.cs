@@ -36,21 +36,21 @@ public class Mobile : MonoBehaviour, IPointerClickHandler
 
 		if(isActive)
 		{
-			Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnTapMobile,
+			GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnTapMobile,
 			                                                  ZenraNia.SoundKitChannel.SFX_CHANNEL);
 		}
 		else
 		{
-			Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnTapSound,
+			GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnTapSound,
 			                                                  ZenraNia.SoundKitChannel.SFX_CHANNEL);
 		}
 
-		Singleton<SceneController>.instance.OnTapBedroomMobile(isActive);
+		SceneController.instance.OnTapBedroomMobile(isActive);
 
 		Vector3 screenPosition = Camera.main.WorldToScreenPoint(transform.position);
 		// Particles appear 100 pixels below the mobile's screen point.
 		screenPosition.y -= 100f;
-		Singleton<EffectsController>.instance.ShowTapParticles(screenPosition);
+		EffectsController.instance.ShowTapParticles(screenPosition);
 	}
 
 	private void Update()

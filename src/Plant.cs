@@ -21,10 +21,10 @@ public class Plant : MonoBehaviour, IPointerClickHandler
 		// Taps are ignored until the elastic scale back to one has finished.
 		isBusy = true;
 
-		Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnTapSound,
+		GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnTapSound,
 		                                                  ZenraNia.SoundKitChannel.SFX_CHANNEL);
 
-		Singleton<EffectsController>.instance.ShowTapParticles(eventData.position);
+		EffectsController.instance.ShowTapParticles(eventData.position);
 
 		PlantView.localScale = new Vector3(1.2f, 0.8f, 1.2f);
 		PlantView.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutElastic).OnComplete(() =>

@@ -55,10 +55,10 @@ public class Rocker : MonoBehaviour, ICaptureCharacterEvents
     public void OnTouchDetectorTap(Interactable interactable)
     {
         isShowingGiraffe = !isShowingGiraffe;
-        Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnTapSound, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+        GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnTapSound, ZenraNia.SoundKitChannel.SFX_CHANNEL);
         Vector3 particlesPosition = Camera.main.WorldToScreenPoint(transform.position);
         particlesPosition.y += 50.0f;
-        Singleton<EffectsController>.instance.ShowTapParticles(particlesPosition);
+        EffectsController.instance.ShowTapParticles(particlesPosition);
         RockerGiraffe.SetActive(isShowingGiraffe);
         RockerZebra.SetActive(!isShowingGiraffe);
     }

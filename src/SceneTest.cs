@@ -23,7 +23,7 @@ public class SceneTest : MonoBehaviour {
 	//method is declared "public" to be accessible via the inspector
 	public void OnTapOnPlayButton ()
 	{
-		Singleton<GameManager>.instance.SetGameState (GameState.Playing);
+		GameManager.instance.SetGameState (GameState.Playing);
 	}
 
 	//Method attached to the parental control button "onTap" event
@@ -32,39 +32,39 @@ public class SceneTest : MonoBehaviour {
 	{
 		// The parental control window is passed as the gate's callback rather than shown directly,
 		// so it opens only through the gate.
-		Singleton<UIController>.instance.parentalGate.Show ("ParentalControl", Singleton<UIController>.instance.parentalControl.Show);
+		UIController.instance.parentalGate.Show ("ParentalControl", UIController.instance.parentalControl.Show);
 	}
 
 	//Method attached to the home button "onTap" event
 	//method is declared "public" to be accessible via the inspector
 	public void OnTapOnHomeButton ()
 	{
-		Singleton<GameManager>.instance.SetGameState (GameState.GameTitle);
+		GameManager.instance.SetGameState (GameState.GameTitle);
 	}
 
 	public void OnTapOnPurchaseButton ()
 	{
-		Singleton<GameManager>.instance.storeKit.BuyProductID (Singleton<GameManager>.instance.appDefinition.inAppId);
+		GameManager.instance.storeKit.BuyProductID (GameManager.instance.appDefinition.inAppId);
 	}
 
 	public void OnTapRateButton ()
 	{
-		Singleton<UIController>.instance.rateThisApp.Show ();
+		UIController.instance.rateThisApp.Show ();
 	}
 
 	public void OnTapFullScreenAdButton ()
 	{
-		Singleton<UIController>.instance.fullScreenPopup.Show ();
+		UIController.instance.fullScreenPopup.Show ();
 	}
 
 	public void OnTapInfoButton ()
 	{
-		Singleton<UIController>.instance.infoTextWindow.Show ("Info Window", "Info Text", null, null, null, null);
+		UIController.instance.infoTextWindow.Show ("Info Window", "Info Text", null, null, null, null);
 	}
 
 	private void OnGameStateChanged ()
 	{
-		switch (Singleton<GameManager>.instance.gameState) {
+		switch (GameManager.instance.gameState) {
 		// Intro and Paused leave every object's active state as it was.
 		case GameState.Intro:
 			break;
@@ -113,19 +113,19 @@ public class SceneTest : MonoBehaviour {
 	// Use this for initialization
 	void Start ()
 	{
-		Singleton<UIController>.instance.AddCameraBlur (sceneCamera);
+		UIController.instance.AddCameraBlur (sceneCamera);
 
 		// Subscribed in Start, so these singletons must already exist before this scene's first
 		// frame.
-		Singleton<GameManager>.instance.gameStateChanged += OnGameStateChanged;
-		Singleton<GameManager>.instance.soundKit.onMusicPreferenceChanged += OnMusicPreferenceChanged;
-		Singleton<GameManager>.instance.soundKit.onSoundPreferenceChanged += OnSoundPreferenceChanged;
-		Singleton<GameManager>.instance.languageKit.onLanguagePreferenceChanged += OnLanguagePreferenceChanged;
-		Singleton<GameManager>.instance.storeKit.onStorePurchaseSuccess += OnPurchaseSuccess;
+		GameManager.instance.gameStateChanged += OnGameStateChanged;
+		GameManager.instance.soundKit.onMusicPreferenceChanged += OnMusicPreferenceChanged;
+		GameManager.instance.soundKit.onSoundPreferenceChanged += OnSoundPreferenceChanged;
+		GameManager.instance.languageKit.onLanguagePreferenceChanged += OnLanguagePreferenceChanged;
+		GameManager.instance.storeKit.onStorePurchaseSuccess += OnPurchaseSuccess;
 
 		// Shows the full-version flag at start; any later music, sound, language or purchase event
 		// overwrites this text.
-		outputText.text = "Is Full Version : " + Singleton<GameManager>.instance.appDefinition.isFullVersion;
+		outputText.text = "Is Full Version : " + GameManager.instance.appDefinition.isFullVersion;
 
 		// Run once by hand so the title or play layout matches the current state, since the
 		// subscription above only reacts to later changes.
@@ -135,10 +135,10 @@ public class SceneTest : MonoBehaviour {
 	// The kits outlive this scene, so its handlers go with it.
 	void OnDestroy ()
 	{
-		Singleton<GameManager>.instance.gameStateChanged -= OnGameStateChanged;
-		Singleton<GameManager>.instance.soundKit.onMusicPreferenceChanged -= OnMusicPreferenceChanged;
-		Singleton<GameManager>.instance.soundKit.onSoundPreferenceChanged -= OnSoundPreferenceChanged;
-		Singleton<GameManager>.instance.languageKit.onLanguagePreferenceChanged -= OnLanguagePreferenceChanged;
-		Singleton<GameManager>.instance.storeKit.onStorePurchaseSuccess -= OnPurchaseSuccess;
+		GameManager.instance.gameStateChanged -= OnGameStateChanged;
+		GameManager.instance.soundKit.onMusicPreferenceChanged -= OnMusicPreferenceChanged;
+		GameManager.instance.soundKit.onSoundPreferenceChanged -= OnSoundPreferenceChanged;
+		GameManager.instance.languageKit.onLanguagePreferenceChanged -= OnLanguagePreferenceChanged;
+		GameManager.instance.storeKit.onStorePurchaseSuccess -= OnPurchaseSuccess;
 	}
 }

@@ -41,10 +41,10 @@ public class Swing : MonoBehaviour, ICaptureCharacterEvents
     {
         if (isBalancing) return;
         isBalancing = true;
-        Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnTapSound, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+        GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnTapSound, ZenraNia.SoundKitChannel.SFX_CHANNEL);
         Vector3 particlesPosition = Camera.main.WorldToScreenPoint(transform.position);
         particlesPosition.y += 50.0f;
-        Singleton<EffectsController>.instance.ShowTapParticles(particlesPosition);
+        EffectsController.instance.ShowTapParticles(particlesPosition);
         StartBalance();
     }
 
@@ -61,7 +61,7 @@ public class Swing : MonoBehaviour, ICaptureCharacterEvents
             characterOnSwing.InteractableCharacter.CharacterPose.ShowEyesSmile();
             characterOnSwing.InteractableCharacter.CharacterPose.SetMouthVisible(true);
         }
-        Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.KidHappy, ZenraNia.SoundKitChannel.SFX_CHANNEL);
+        GameManager.instance.soundKit.PlayClip(SceneSound.instance.KidHappy, ZenraNia.SoundKitChannel.SFX_CHANNEL);
         SwingSeat.DOLocalRotate(new Vector3(-balanceAngle, 0.0f, 0.0f), 0.5f).SetDelay(0.0f).SetEase(Ease.OutQuad);
         SwingSeat.DOLocalRotate(new Vector3(balanceAngle, 0.0f, 0.0f), 1.0f).SetDelay(0.5f).SetEase(Ease.InOutQuad);
         SwingSeat.DOLocalRotate(new Vector3(-balanceAngle, 0.0f, 0.0f), 1.0f).SetDelay(1.5f).SetEase(Ease.InOutQuad);

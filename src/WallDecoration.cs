@@ -24,9 +24,9 @@ public class WallDecoration : MonoBehaviour, IPointerClickHandler
 
 		Vector3 screenPosition = Camera.main.WorldToScreenPoint(transform.position);
 		screenPosition.y -= 10f;
-		Singleton<EffectsController>.instance.ShowTapParticles(screenPosition);
+		EffectsController.instance.ShowTapParticles(screenPosition);
 
-		Singleton<GameManager>.instance.soundKit.PlayClip(Singleton<SceneSound>.instance.OnTapSound,
+		GameManager.instance.soundKit.PlayClip(SceneSound.instance.OnTapSound,
 		                                                  ZenraNia.SoundKitChannel.SFX_CHANNEL);
 	}
 
