@@ -175,9 +175,7 @@ public class ParentalGate : PopupUIManagerWindowBase
 			// Close runs after 0.4 s, passing the success flag as closeOthers; the callback fires
 			// 0.1 s later, once the gate is closing.
 			DOTween.Sequence().AppendInterval(0.4f).AppendCallback(()=>{
-				bool playSound = false;
-				var tempParentalGateSuccees = parentalGateSuccees;
-				Close(playSound, 0f, tempParentalGateSuccees);
+				Close(false, 0f, parentalGateSuccees);
 			}).AppendInterval(0.1f).AppendCallback(()=>{
 				onParentalGateSuccess.Invoke();
 			});
