@@ -155,11 +155,11 @@ public class Bathtub : MonoBehaviour, ICaptureCharacterEvents, IPointerClickHand
 
 		// Pushes away from the tub's origin, scaled per axis (mostly along z), with a force of
 		// 100.
-		Vector3 vector = -interactable.transform.localPosition.normalized;
+		Vector3 forceDirection = -interactable.transform.localPosition.normalized;
 
-		vector.x *= appliedScale.x;
-		vector.y *= appliedScale.y;
-		vector.z *= appliedScale.z;
+		forceDirection.x *= appliedScale.x;
+		forceDirection.y *= appliedScale.y;
+		forceDirection.z *= appliedScale.z;
 
 		interactable.Rigidbody.isKinematic = false;
 		interactable.Rigidbody.useGravity = true;
@@ -167,7 +167,7 @@ public class Bathtub : MonoBehaviour, ICaptureCharacterEvents, IPointerClickHand
 		interactable.BetweenInteractablesCollider.gameObject.SetActive(true);
 		interactable.SurfaceCollider.isTrigger = false;
 
-		interactable.Rigidbody.AddForce(vector * force);
+		interactable.Rigidbody.AddForce(forceDirection * force);
 	}
 
 	private void EmptyWater()

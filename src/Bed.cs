@@ -263,9 +263,9 @@ public class Bed : MonoBehaviour, ICaptureCharacterEvents
             float distanceZ = pointerData.pointerPressRaycast.worldPosition.z - Camera.main.transform.position.z;
             Vector3 pointDragCurrent = Camera.main.ScreenToWorldPoint(new Vector3(pointerData.position.x, pointerData.position.y, distanceZ));
 
-            float result = pointDragCurrent.y - touchDelta;
+            float dragDeltaY = pointDragCurrent.y - touchDelta;
 
-            tempScale.z += result;
+            tempScale.z += dragDeltaY;
             tempScale.z = Mathf.Clamp(tempScale.z, 0.3f, 1f);
             bedSpread.localScale = tempScale;
 

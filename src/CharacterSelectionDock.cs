@@ -184,28 +184,28 @@ public class CharacterSelectionDock : MonoBehaviour
 
 	public void AddCharacterToDock(CharacterName characterName)
     {
-		Character temp = null;
+		Character character = null;
 		switch (characterName)
 		{
 			case CharacterName.COCO:
 				actualButton = CocoButton;
-				temp = Coco;
+				character = Coco;
 				break;
 			case CharacterName.NEIL:
 				actualButton = NeilButton;
-				temp = Neil;
+				character = Neil;
 				break;
 			case CharacterName.GUS:
 				actualButton = GusButton;
-				temp = Gus;
+				character = Gus;
 				break;
 			case CharacterName.MIA:
 				actualButton = MiaButton;
-				temp = Mia;
+				character = Mia;
 				break;
 			case CharacterName.MATT:
 				actualButton = MattButton;
-				temp = Matt;
+				character = Matt;
 				break;
 		}
 
@@ -223,7 +223,7 @@ public class CharacterSelectionDock : MonoBehaviour
 
 		actualButton.Pop(0f);
 		// The current room is told that the character left, after its button is back in the dock.
-		SceneController.instance.GetActualRoom().OnCharacterLeft(temp);
+		SceneController.instance.GetActualRoom().OnCharacterLeft(character);
 	}
 
 	public void HideCharacterSelectionDock()

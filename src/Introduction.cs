@@ -112,24 +112,24 @@ public class Introduction : MonoBehaviour {
         child.InteractableCharacter.CharacterPose.ShowEyesNormal();
         child.InteractableCharacter.CharacterPose.SetMouthVisible( false );
 
-        // dx feeds the Z move and dz the X move; the first walker stops near (-0.2, -2), the
-        // second near (0.8, 0.5) so they do not overlap.
-        float dx = -2.0f;
-        float dz = -0.2f;
+        // The first walker stops near (x, z) = (-0.2, -2), the second near (0.8, 0.5), so they do
+        // not overlap.
+        float endZ = -2.0f;
+        float endX = -0.2f;
         float timeToGo = 5f;
         if (childrenInFrontyard != 0) {
-            dx = 0.5F;
-            dz = 0.8f;
+            endZ = 0.5F;
+            endX = 0.8f;
             timeToGo = 4.5f;
         }
-        child.transform.DOLocalMoveZ(dx, timeToGo).
+        child.transform.DOLocalMoveZ(endZ, timeToGo).
             SetEase(Ease.Linear).
             SetDelay(childDelay).
             OnStart(()=>{
                 child.gameObject.SetActive( true );
             });
 
-        child.transform.DOLocalMoveX(dz, timeToGo).
+        child.transform.DOLocalMoveX(endX, timeToGo).
             SetEase(Ease.Linear).
             SetDelay(childDelay).OnComplete(()=>{
                 StopChild( child, 0 );

@@ -69,13 +69,13 @@ public class WateringPlant : MonoBehaviour, IDragAndDropEvents {
 
     int ShowRandomFlowers(int flowerGroupNum) {
 
-        int num = numFlower;
-        FlowerGroup[flowerGroupNum].GetChild(num).gameObject.SetActive(true);
+        int shownFlower = numFlower;
+        FlowerGroup[flowerGroupNum].GetChild(shownFlower).gameObject.SetActive(true);
         numFlower++;
         if (numFlower >= 7) {
             numFlower = 0;
         }
-        return num;
+        return shownFlower;
     }
 
     void HideFlowers() {
