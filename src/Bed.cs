@@ -409,7 +409,7 @@ public class Bed : MonoBehaviour, ICaptureCharacterEvents
         {
             Vector3 myPosition = Camera.main.WorldToScreenPoint(transform.position);
             myPosition.x = myPosition.x + transform.localPosition.x * 12;
-            myPosition.y = myPosition.y - balanceAngle;
+            myPosition.y = myPosition.y - 10;
             EffectsController.instance.ShowTapParticles(myPosition);
         }
 

@@ -52,9 +52,9 @@ public class CharacterSelectionDockSlider : MonoBehaviour, IBeginDragHandler, ID
 
 		// Over-pulling below the collapsed height squashes the handle by half the overshoot. Past
 		// an overshoot of 2 units the drag is ended by force.
-		if (newY < 0f)
+		if (newY < collapsedPosition)
 		{
-			newY = 0f;
+			newY = collapsedPosition;
 			outBounds = Mathf.Abs(deltaY * 0.5f);
 			if (outBounds > 1f)
 			{
