@@ -1,4 +1,4 @@
-// The bathroom (issue 11): the bathtub with its clothes, the bath toys, the sink's tap and the soap, the toilet.
+// The bathroom: the bathtub with its clothes, the bath toys, the sink's tap and the soap, the toilet.
 // Bathtub pushes what it refuses toward the room's origin, mostly along z: the tub stands behind it (z > 0), and its solid
 // body turns back what is held in front of it.
 using UnityEngine;

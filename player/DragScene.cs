@@ -1,4 +1,4 @@
-// Issue 6: one working example of each shared drag mechanic, in the left halves of the kitchen (food, drink, the bin, a
+// One working example of each shared drag mechanic, in the left halves of the kitchen (food, drink, the bin, a
 // cupboard, a stack, a table that rejects, an item that changes on drag) and the bedroom (wardrobe, hats, toy, clothes, drawer).
 using UnityEngine;
 using static SceneKit;

@@ -1,4 +1,4 @@
-// The kitchen's right half (issue 7): the tap, the jug, glasses and bowls, the blender and fruit, the pan with its
+// The kitchen's right half: the tap, the jug, glasses and bowls, the blender and fruit, the pan with its
 // ingredient stack, the oven and the plate.
 using UnityEngine;
 using UnityEngine.EventSystems;

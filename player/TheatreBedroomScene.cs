@@ -1,4 +1,4 @@
-// Issue 10: the theatre (stage, cloud, radio, five instruments) and the bedroom's right half and back wall (bed with its
+// The theatre (stage, cloud, radio, five instruments) and the bedroom's right half and back wall (bed with its
 // pillows and plush toys, curtains, mobile, alarm clock, wall decoration, penguin with its sleep hat).
 using UnityEngine;
 using UnityEngine.Events;
@@ -107,7 +107,7 @@ public static class TheatreBedroomScene
         {
             Hand(Item(Plushes[i], room, 1.6f + 0.5f * i, 0f, -2.4f, InteractableType.PLUSH, new Vector2(0.3f, 0.35f))).gameObject.AddComponent<BedPlush>();
         }
-        // Bed puts every PLUSH in through its BedPlush: the bedroom's other plush toys (issue 6's Teddy) get one as well.
+        // Bed puts every PLUSH in through its BedPlush: the bedroom's other plush toys (DragScene's Teddy) get one as well.
         foreach (Interactable toy in room.GetComponentsInChildren<Interactable>(true))
         {
             if (toy.InteractableType == InteractableType.PLUSH && toy.GetComponent<BedPlush>() == null)

@@ -1,4 +1,4 @@
-// The front yard and the back yard (issue 8): trees, star, plants, watering can, bucket and pool; fruit tree, handcart, frogs.
+// The front yard and the back yard: trees, star, plants, watering can, bucket and pool; fruit tree, handcart, frogs.
 // The street's cars belong to GameScene's EnvironmentController; the children walk in around x -0.2..0.8, z -2..0.5.
 using UnityEngine;
 using static SceneKit;

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 7: the kitchen's tap, jug, glasses and bowls, blender, pan, oven and plate, played in the Kitchen (room 2).
+// The kitchen's tap, jug, glasses and bowls, blender, pan, oven and plate, played in the Kitchen (room 2).
 public class KitchenSceneTests
 {
     const string K = "Rooms/Kitchen/";
